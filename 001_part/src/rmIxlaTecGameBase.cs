@@ -1,0 +1,15 @@
+using UnityEngine;
+
+
+
+
+
+/// <summary>
+/// SetManager does nothing.
+/// </summary>
+public class rmIxlaTecGameBase : MonoBehaviour 
+{
+	public void SetManager()
+	{
+	}
+}

@@ -1,0 +1,136 @@
+using System;
+using System.Net;
+using System.Net.Sockets;
+using UnityEngine;
+
+/// <summary>
+/// UDP connection with one client that both sends and receives on m_port. Sends go to
+/// m_strHostAddress.
+/// </summary>
+public class rmNetConnectionUdp : rmNetConnection {
+
+  volatile UdpClient   m_sendClient;
+
+  //------------------------------------------
+  public rmNetConnectionUdp():base(rmProtocol.Udp) {
+
+    // Sets the base class send rate to 0.2.
+    SetSendRate( 0.2f );
+  }
+
+  void StartSession() {
+    if ( m_isBroadcast ) {
+
+      IPEndPoint localpt = new IPEndPoint(IPAddress.Any, m_port);
+      m_sendClient = new UdpClient();
+      // ReuseAddress lets several sockets bind the same port, which broadcast peers on one machine
+      // need.
+      m_sendClient.Client.SetSocketOption(SocketOptionLevel.Socket,SocketOptionName.ReuseAddress,true);
+      m_sendClient.Client.Bind(localpt);
+    }
+    else {
+      IPEndPoint sendEp = new IPEndPoint(IPAddress.Parse( m_strHostAddress ), m_port);
+      IPEndPoint localpt = new IPEndPoint(IPAddress.Any, m_port);
+
+      m_sendClient = new UdpClient();
+      m_sendClient.Client.SetSocketOption(SocketOptionLevel.Socket,SocketOptionName.ReuseAddress,true);
+      m_sendClient.Client.Bind(localpt);
+    }
+  }
+
+  public override void DisConnect() {
+    // Queued messages are flushed before the base disconnect and before the socket closes.
+    SendAllOutGoingMessages();
+
+    base.DisConnect();
+    if ( null != m_sendClient) {
+      m_sendClient.Close();
+    }
+  }
+
+  // ------------------------------------------
+  // async receive
+  // ------------------------------------------
+  private void BeginAsyncReceive() {
+    if ( null != m_sendClient ) {
+      // BeginReceive( what code to run after data received, parm );
+      m_sendClient.BeginReceive( new AsyncCallback(EndAsyncReceive), null );
+    }
+  }
+
+  // ------------------------------------------
+  // async receive
+  // ------------------------------------------
+  private void EndAsyncReceive(IAsyncResult objResult) {
+    IPEndPoint sender = new IPEndPoint(IPAddress.Any, m_port);
+    // Runs on a thread-pool callback, not the Unity main thread. ProcessIncomingPacket is reached
+    // from that thread.
+    byte[] rcv = m_sendClient.EndReceive(objResult, ref sender);
+    string srcAddress = sender.Address.ToString();
+    // The next receive is armed only after a non-empty datagram. An empty one ends the receive
+    // loop.
+    if (rcv.Length > 0) {
+      ProcessIncomingPacket( rcv, rcv.Length, srcAddress );
+      BeginAsyncReceive();
+    }
+  }
+
+  //------------------------------------------
+  // Start sending
+  //------------------------------------------
+  public override void StartSending() {
+    try {
+      StartSession();
+    } catch (Exception ) {}
+  }
+
+  //------------------------------------------
+  // Start listening start listening async data
+  //------------------------------------------
+  public override void StartListening() {
+    BeginAsyncReceive();
+  }
+
+  //------------------------------------------
+  // Write Bytes to the network
+  //------------------------------------------
+  protected override void WriteBytes(byte[] buff, int size) {
+    // The host string is parsed on every write. An unparsable address throws here, outside the try
+    // block.
+    IPEndPoint sendEp = new IPEndPoint(IPAddress.Parse( m_strHostAddress ), m_port);
+
+    if ( buff != null && size > 0 && null != m_sendClient) {
+      int sent = 0;
+
+      try {
+        sent = m_sendClient.Send( buff, size, sendEp);
+        m_lastTime = rmUtil.GetTimeMillis();
+      } catch (Exception ) {}
+
+      if ( sent != size ) {
+        // Zeroing m_lastTime marks the connection as dead for the base class. A thrown send leaves
+        // sent at 0, so it is caught here too.
+        m_lastTime = 0; // flag as dead connection, something wrong
+      }
+    }
+  }
+
+  //------------------------------------------
+  // Shutdown the connection
+  //------------------------------------------
+  public override void ShutdownConnection() {
+
+    if ( null != m_sendClient ) {
+      m_sendClient.Close();
+      m_sendClient = null;;
+    }
+  }
+
+  //------------------------------------------
+  // Is Connected?
+  //------------------------------------------
+  public override bool IsConnected() {
+    return( base.IsConnected() );
+  }
+
+}

@@ -1,0 +1,29 @@
+using UnityEngine;
+
+class rmWebTest : MonoBehaviour {
+	
+  public void Awake()
+  {
+  }
+  
+  public void Update()
+  {
+    // Each press of the Fire1 button sends one request, and the result is thrown away.
+    if(Input.GetButtonDown("Fire1"))
+    {
+      Test();      	
+    }
+  }
+
+  public rmCommReq Test()
+  {
+    const string strURL = "http://www.studio.example/index.html";
+
+    rmCommReqGet theReq = new rmCommReqGet();
+    // Only the URL is supplied; the remaining arguments are null or false.
+    theReq.Init(strURL, null, false, null, false);
+    theReq.DoAction();
+
+    return theReq;
+  }
+}
