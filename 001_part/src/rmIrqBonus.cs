@@ -77,3 +77,81 @@ public class rmIrqBonus {
 
 
 }
+
+// Interrupt bonuses
+public class rmIrqBonusRamFlush : rmIrqBonus
+{
+	public rmIrqBonusRamFlush( rmDigitalShotSpawner s, GameObject myModel ) : base(s, myModel)
+	{
+		m_color		= Color.red;
+	}
+	public override void OnStart()
+	{
+		m_game.PlaySfx(m_game.m_soundIrq,1.0f);
+		if( null != m_shotSpawner )
+		{
+			// Takes away half the current RAM level; a level of 40 drops to 20.
+			m_shotSpawner.AddRamLevel( -m_shotSpawner.GetRamLevel()/2.0f );
+		}
+
+		// Done is set at once, so the bonus acts only at start and Execute has nothing to do.
+		m_isDone = true;
+	}
+
+	public override string GetTitle()
+	{
+		return "Ram Flush";
+	}
+	public override void Execute()
+	{
+	}
+}
+
+public class rmIrqBonusPunchin : rmIrqBonus
+{
+	public rmIrqBonusPunchin( rmDigitalShotSpawner s, GameObject myModel ) : base(s, myModel)
+	{
+	}
+
+	public override void Execute()
+	{
+	}
+}
+
+public class rmIrqBonusAutoFire : rmIrqBonus
+{
+	rmIxlaTecStateInLevel m_level;
+	float m_duration;
+
+	/// <summary>
+	/// For its duration the level plays itself, firing at the lowest shot as the demo does.
+	/// </summary>
+	public rmIrqBonusAutoFire( rmIxlaTecStateInLevel l, rmDigitalShotSpawner s, GameObject myModel, float duration ) : base(s, myModel)
+	{
+		m_level = l;
+		m_duration = duration;
+	}
+
+	public override void OnStart()
+	{
+		m_game.PlaySfx( m_game.m_soundIrq, 1 );
+		m_level.SetAutoFire( m_duration );
+		m_timer = m_duration;
+	}
+
+	public override string GetTitle()
+	{
+		return "Auto Fire";
+	}
+
+	public override void Execute()
+	{
+		m_timer -= Time.deltaTime;
+		if (m_timer<0.0f) {
+			m_isDone = true;
+			return;
+		}
+
+		m_game.m_ledIrqTimeBoard.Fill( m_timer/m_duration, m_color );
+	}
+}

@@ -40,7 +40,7 @@ public class rmIxlaTecComm
     }
 
     // send data to server
-    string m_strBaseApiUrl = "http://highscores.example:1101/";
+    string m_strBaseApiUrl = Environment.GetEnvironmentVariable("UBERCOM_SERVER_URL") ?? "http://highscores.example:1101/";
     string m_token = null;
     string m_username = null;
     string m_password = null;

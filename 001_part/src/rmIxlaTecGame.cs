@@ -78,6 +78,7 @@ public class rmIxlaTecGame : rmIxlaTecGameBase
 
 	// Fading object
 	private	rmScreenFader		m_fader			= null;
+	private	rmDigitalRain		m_rain			= null;
 
 	// Update tracker
 	private	int					m_frmCount		= 0;
@@ -203,7 +204,7 @@ public class rmIxlaTecGame : rmIxlaTecGameBase
 
 			// Init to be transparent
 			m_fader.Init( m_fadeTexture, 0.0f, 0.0f, 0.0f, 10 );
-			m_fader.FadeDown();
+			m_fader.FadeDown( 0.0f, 0.0f );
 			m_fader.SetDepth(5);
 		}
 		
@@ -467,10 +468,19 @@ public class rmIxlaTecGame : rmIxlaTecGameBase
 
 	public void StartRain( float minSpeed, float maxSpeed, float spawnTime = 999999.0f )
 	{
+		if( null == m_rain )
+		{
+			m_rain = new rmDigitalRain( 50, 80, 100, 1.0f, 1.0f, 0.0f, false, 40.0f, -40.0f );
+		}
+		m_rain.Start( minSpeed, maxSpeed, spawnTime );
 	}
 
 	public void StopRain( float secondsToWaitBeforeStop = 0.0f )
 	{
+		if( null != m_rain )
+		{
+			m_rain.Stop( secondsToWaitBeforeStop );
+		}
 	}
 
 	public void ConsoleClear()
@@ -517,6 +527,11 @@ public class rmIxlaTecGame : rmIxlaTecGameBase
 		
 		// Update line drawing and clear line list
 		rmSingleton<rmLineRenderer>.Get().FreeAll();
+
+		if( null != m_rain )
+		{
+			m_rain.Update( Time.deltaTime );
+		}
 
 		// State changes
 		if( IsStateChange() )
@@ -871,7 +886,7 @@ public class rmIxlaTecGame : rmIxlaTecGameBase
 	public	void	GetRanking( rmLevelMode gameType, rmIxlaTecDifficultyLevel difficulty, bool resetScore, bool rankOnly, rmCommReqDelegate cb )
 	{
 		// Don't connect if we are not a valid/support game (Story or Arcade)
-		if( gameType >= rmLevelMode.NUM )
+		if( gameType >= rmLevelMode.Max )
 		{
 			return;
 		}
@@ -891,7 +906,7 @@ public class rmIxlaTecGame : rmIxlaTecGameBase
 			record.m_score		= 0;
 		}
 		
-		if( rmLevelMode.ARCADE_MODE == gameType )
+		if( rmLevelMode.Arcade == gameType )
 		{
 			dto.gametype = "arcade";
 			// Arcade has no round count, so 0 is sent for it.

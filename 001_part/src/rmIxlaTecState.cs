@@ -107,7 +107,7 @@ public class rmIxlaTecState
         
         // With doMove false the button stays off-screen until it is moved later.
         if ( doMove)
-          temp.MoveToExtent( rmUiSlidingSurface.MoveType.eMoveToMax);
+          temp.MoveToExtent( rmUiSlidingSurface.MoveType.Lerp);
 
         return ypos + offset;
     }
@@ -299,7 +299,9 @@ public class rmIxlaTecState
 
     protected void AddRotata()
     {
-
+        // rmRoPotata spins the main LED board and then destroys the object it sits on, so it gets
+        // an object of its own.
+        new GameObject("RoPotata").AddComponent<rmRoPotata>();
     }
 
     /// <summary>
@@ -321,7 +323,7 @@ public class rmIxlaTecState
             if (null != main)
             {
                 main.Init(tex, ExpandImageDoneCallback, sound, delay, 4f, 2f);
-                main.SetHandle(rmImage.Handle.Center);
+                main.SetHandle(rmImage.Handle.Middle);
                 main.transform.position = new Vector3( rmUi.GetScreenWidth() / 2f,
                                                         rmUi.GetScreenHeight() / 2f,
                                                         0f);

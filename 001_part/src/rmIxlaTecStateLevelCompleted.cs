@@ -86,7 +86,7 @@ public class rmIxlaTecStateLevelCompleted : rmIxlaTecState {
     m_timer = 0;
   }
 
-  protected string GetPercentString(string strPrefix, int totalCount, int count, SubState nextState, float t)	{
+  protected string GetPercentString(string strPrefix, int totalCount, int count, SubState nextState, float t = 1.0f)	{
     float percent = 0;
     // A zero total shows 0% rather than dividing by zero.
     if (totalCount > 0) {    

@@ -283,7 +283,7 @@ public class rmIxlaTecStateMainMenu : rmIxlaTecState {
 	    if (temp is rmUiButton) {
 	      rmUiButton r = temp as rmUiButton;
 	  	  r.SetArrivedDelegate(null);
-	      r.MoveToExtent(rmUiSlidingSurface.MoveType.Slide);
+	      r.MoveToExtent(rmUiSlidingSurface.MoveType.Lerp);
 		}
       }	 
     }

@@ -34,7 +34,7 @@ public class rmPixelRain : rmUiObject {
 	rmPixelDigit [] m_digits;
 	rmUiLedDisplay.BlendMode m_blendMode;
 
-	public rmPixelRain(rmUiLedDisplay display, rmSpriteAnim font, float columns, float rows, int maxDigits, float spacingX, bool pixelMode)
+	public rmPixelRain(rmUiLedDisplay display, rmSpriteAnim font, float columns, float rows, int maxDigits, float spacingX, bool pixelMode = true)
 	{
 		m_display = display;
 		m_spacingX = spacingX;

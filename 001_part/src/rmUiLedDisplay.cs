@@ -150,7 +150,7 @@ public partial class rmUiLedDisplay : MonoBehaviour
 	private void Init()
 	{
 		// Points are laid out before any draw can reach them.
-		SetHandle(rmImage.Handle.LeftCenter);
+		SetHandle(rmImage.Handle.MiddleLeft);
 		for(int i=0; i<m_numPix; i++)
 		{
 			m_gridColour[i].r = m_baseColour.r;
@@ -199,7 +199,7 @@ public partial class rmUiLedDisplay : MonoBehaviour
 
 	/// <summary>
 	/// Lays points out in world units, with row 0 at the top and rows going down the negative y
-	/// axis. Only Centered and LeftCenter shift the origin; any other handle leaves the top-left
+	/// axis. Only Middle and MiddleLeft shift the origin; any other handle leaves the top-left
 	/// point at 0,0.
 	/// </summary>
 	public void SetHandle(rmImage.Handle h)
@@ -209,12 +209,12 @@ public partial class rmUiLedDisplay : MonoBehaviour
 		float w= m_pixWidth*m_xSpacing;
 		float h1= m_pixHeight*m_ySpacing;
 		
-		if(h == rmImage.Handle.Centered)
+		if(h == rmImage.Handle.Middle)
 		{
 			x = -0.5f*w;
 			y = -0.5f*h1;
 		}	
-		else if (h  == rmImage.Handle.LeftCenter)
+		else if (h  == rmImage.Handle.MiddleLeft)
 			x = -0.5f*w;
 
 		for(int i=0; i<m_particles.Length; i++)
@@ -255,7 +255,7 @@ public partial class rmUiLedDisplay : MonoBehaviour
 	{
 		m_immediateMode = val;
 	}
-	public void RenderImage(int x,int y, int w, int h,Color[] pixels,float alpha)
+	public void RenderImage(int x,int y, int w, int h,Color[] pixels,float alpha=1.0f)
 	{
 		if(m_blitArrayIdx<MAX_BLITS)
 		{

@@ -124,7 +124,7 @@ abstract public class rmAiStateManager
 			psState.SetInFocus(false);
 			psState.Shutdown();
 
-			psState = null;
+			psState = (m_stateStack.Count > 0) ? m_stateStack.Peek() : null;
 		}
 	}
 

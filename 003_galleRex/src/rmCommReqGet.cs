@@ -90,9 +90,9 @@ public class rmCommReqGet : rmCommReq
 		{
 		}
 		
-		m_error = www.error;
+		m_error = (null == www) ? "invalid url" : www.error;
 
-		if(String.IsNullOrEmpty(www.error))
+		if(String.IsNullOrEmpty(m_error))
 		{
 			HandleSaveCookies(www.responseHeaders);
 			if(m_event != null)
@@ -115,7 +115,7 @@ public class rmCommReqGet : rmCommReq
 		{
 			// The callback gets null on any error. Binary results are passed as
 			// rmUtil.Mime64Encode of the raw bytes instead of the text.
-			string result = String.IsNullOrEmpty(www.error) ? m_result : null;
+			string result = String.IsNullOrEmpty(m_error) ? m_result : null;
 			if(result != null && m_isResultsBinary)
 			{
 				result = rmUtil.Mime64Encode(www.bytes);

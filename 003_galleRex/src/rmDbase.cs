@@ -63,7 +63,8 @@ public class rmDbase : rmSingleton<rmDbase>
 				new rmTableField( "SigAction", 11, rmTableField.FieldType.AlphaNumeric, 32, false ),
 				new rmTableField( "StartTextSpeakerId", 12, rmTableField.FieldType.Numeric, 2, false ),
 				new rmTableField( "EndTextSpeakerId", 13, rmTableField.FieldType.Numeric, 2, false ),
-				new rmTableField( "Reward", 14, rmTableField.FieldType.AlphaNumeric, 256, false )
+				new rmTableField( "Reward", 14, rmTableField.FieldType.AlphaNumeric, 256, false ),
+				new rmTableField( "Poi", 15, rmTableField.FieldType.AlphaNumeric, 32, false )
 			};
 			
 			m_questStepTable.Create( m_strQuestStepTableName, fields );

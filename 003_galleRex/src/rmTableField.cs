@@ -27,13 +27,13 @@ public class rmTableField
 	private FieldType m_type;
 
 
-	public rmTableField(string name, int id, FieldType type, int size, int recOffset)
+	// The last argument is not used: the table sets the offset (SetOffset) when it lays out its fields.
+	public rmTableField(string name, int id, FieldType type, int size, bool reserved)
 	{
 		m_name = name;
 		m_id = id;
 		m_type = type;
 		m_size = size;
-		m_offset = recOffset;
 	}
 
 	/// <summary>

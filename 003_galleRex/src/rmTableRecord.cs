@@ -17,8 +17,8 @@ public class rmTableRecord {
   // Ctor
   // ----------------------------
   public rmTableRecord(int size, byte[] data) {
-    // The data argument is not copied; the record starts as zero bytes of the given size.
     m_data = new byte[size];
+    Write(data, 0, data.Length);
     m_size = size;
     m_command = RecCommands.None;
   }

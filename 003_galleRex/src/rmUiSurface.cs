@@ -20,6 +20,10 @@ public class rmUiSurface : rmUiObject
   
 
     //////////////////  
+    public rmUiSurface() : this( 0, 0 )
+    {
+    }
+
     public rmUiSurface( float width, float height )
     {
         m_image = null;

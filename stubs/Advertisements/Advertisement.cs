@@ -1,0 +1,34 @@
+// Stands in for the Unity Ads service (UnityEngine.Advertisements): no ads exist here, so nothing is ever shown or granted.
+using System;
+
+namespace UnityEngine.Advertisements
+{
+	public enum ShowResult
+	{
+		Failed,
+		Skipped,
+		Finished
+	}
+
+	public class ShowOptions
+	{
+		public Action<ShowResult> resultCallback { get; set; }
+	}
+
+	public static class Advertisement
+	{
+		// False as the service answers off a phone; only a test sets it.
+		public static bool isSupported { get; set; }
+
+		public static void Initialize(string appId, bool testMode)
+		{
+		}
+
+		// There is no ad to play, so every show fails.
+		public static void Show(string zoneId, ShowOptions options)
+		{
+			if (options != null && options.resultCallback != null)
+				options.resultCallback(ShowResult.Failed);
+		}
+	}
+}
