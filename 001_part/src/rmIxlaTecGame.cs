@@ -524,6 +524,8 @@ public class rmIxlaTecGame : rmIxlaTecGameBase
 		{
 			m_fader.Update();
 		}
+
+		rmSingleton<rmEventManager>.Get().Update();
 		
 		// Update line drawing and clear line list
 		rmSingleton<rmLineRenderer>.Get().FreeAll();

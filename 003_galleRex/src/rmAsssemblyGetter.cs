@@ -15,6 +15,32 @@ public class rmAsssemblyGetter
 	}
 
 	//-----------------------------------------------------------------------------------
+	/// <summary>
+	/// Lists each assembly in srcDir with its types, their members and attributes, into outFileName.
+	/// </summary>
+	public void Process(string srcDir, string outFileName)
+	{
+		m_outFile = new StreamWriter(outFileName);
+		foreach (string file in Directory.GetFiles(srcDir, "*.dll"))
+		{
+			Assembly a = Assembly.LoadFrom(file);
+			Display(0, "Assembly: {0}", a.FullName);
+			foreach (Type t in a.GetTypes())
+			{
+				Display(1, "Type: {0}", t);
+				DisplayAttributes(1, t);
+				foreach (MemberInfo mi in t.GetMembers())
+				{
+					Display(2, "{0}: {1}", mi.MemberType, mi);
+					DisplayAttributes(2, mi);
+				}
+			}
+		}
+		m_outFile.Close();
+		m_outFile = null;
+	}
+
+	//-----------------------------------------------------------------------------------
 	public void DisplayAttributes(int indent, MemberInfo mi)
 	{
 		// Only attributes declared directly on the member are listed, not inherited ones.

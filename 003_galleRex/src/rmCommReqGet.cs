@@ -37,6 +37,14 @@ public class rmCommReqGet : rmCommReq
 		}
 	}
 	
+	// Outside Unity's coroutines (isUnity false) the page is fetched at once; GetResult() holds it, or
+	// is empty on failure.
+	public override void DoAction()
+	{
+		DoRequest((System.Net.HttpWebRequest)System.Net.WebRequest.Create(m_strUrl));
+		SetDone(true);
+	}
+
 	public virtual IEnumerator DoActionUnity()
 	{
 		// Done stays false for the whole coroutine, so callers can poll for completion.

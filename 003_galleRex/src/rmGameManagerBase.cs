@@ -129,15 +129,15 @@ public class rmGameManagerBase: MonoBehaviour {
 	/// </summary>
 	protected virtual void StartupSystems()
 	{
-		// Story and quest managers are created but not started here; rmQuestManager is still
-		// updated every frame in Update.
 		rmResourceManager.Get().Startup( null );
 		rmSingleton<rmDbase>.Get().Startup();
 		rmSingleton<rmEventManager>.Get().Startup();
 		rmSingleton<rmCommManager>.Get().Startup();
 		rmSingleton<rmSaveGameManager>.Get().Startup();
 		rmSingleton<rmStateManager>.Get().Startup();
-		rmScreenEffectManager.Get().Startup();
+		rmScreenEffectManager.Get().Startup( m_fadeTexture );
+		rmSingleton<rmStoryManager>.Get().Startup();
+		rmSingleton<rmQuestManager>.Get().Startup();
 		rmSingleton<rmSoundManager>.Get().Startup();
 	}
 
@@ -147,6 +147,8 @@ public class rmGameManagerBase: MonoBehaviour {
 	protected virtual void ShutdownSystems()
 	{
 		rmSingleton<rmSoundManager>.Get().Shutdown();
+		rmSingleton<rmQuestManager>.Get().Shutdown();
+		rmSingleton<rmStoryManager>.Get().Shutdown();
 		rmScreenEffectManager.Get().Shutdown();
 		rmSingleton<rmStateManager>.Get().Shutdown();
 		rmSingleton<rmSaveGameManager>.Get().Shutdown();
@@ -233,6 +235,8 @@ public class rmGameManagerBase: MonoBehaviour {
 	public virtual void Awake()
 	{
 		m_instanceAAA = this;
+		CreateSystems();
+		StartupSystems();
 	}
 
 	public virtual void Start()
@@ -258,6 +262,7 @@ public class rmGameManagerBase: MonoBehaviour {
 
 	void OnDestroy()
 	{
+		Dispose();
 	}
 
 	/// <summary>

@@ -22,7 +22,8 @@ public class rmNetConnection
     /// </summary>
     protected const int DROPOUT_TIME_MILLIS = 1000 * 60 * 5;
 
-    Queue<rmNetPacket> m_inQueue;
+    // Filled by socket threads and drained by the main thread.
+    System.Collections.Concurrent.ConcurrentQueue<rmNetPacket> m_inQueue;
     Queue<rmNetMessage> m_outQueue;
 
     volatile protected Socket m_socket;
@@ -52,7 +53,7 @@ public class rmNetConnection
     {
         m_protocol = protocol;
 
-        m_inQueue = new Queue<rmNetPacket>(NETPACKET_MAX_NUM);
+        m_inQueue = new System.Collections.Concurrent.ConcurrentQueue<rmNetPacket>();
         m_outQueue = new Queue<rmNetMessage>(NETPACKET_MAX_NUM);
         // Ids start at 1 and rise with each connection created in the process.
         m_id = ++s_masterId;
@@ -105,8 +106,8 @@ public class rmNetConnection
 
         if (m_socket != null)
         {
-            if (m_socket.Connected)
-                m_socket.Close();
+            // A dropped peer leaves the socket unconnected, and it is closed all the same.
+            m_socket.Close();
             m_socket = null;
         }
     }
@@ -289,9 +290,40 @@ public class rmNetConnection
     {
     }
 
+    // Takes over a socket from rmNetListener and receives on it in Run on a thread of its own.
+    public void Accept(Socket socket)
+    {
+        m_socket = socket;
+        m_strHostAddress = GetIp4HostName(((IPEndPoint)socket.RemoteEndPoint).Address.ToString());
+        m_thread = new System.Threading.Thread(Run);
+        m_thread.IsBackground = true;
+        m_thread.Start();
+    }
+
     public virtual void Run()
     {
-
+        byte[] buff = new byte[NETPACKET_BUFFER_SIZE];
+        try
+        {
+            while (!m_done)
+            {
+                if (m_socket.Poll(100000, SelectMode.SelectRead))
+                {
+                    // Zero bytes means the peer closed the connection.
+                    int size = m_socket.Receive(buff);
+                    if (size == 0)
+                    {
+                        m_lastTime = 0;
+                        return;
+                    }
+                    ProcessIncomingPacket(buff, size, m_strHostAddress);
+                }
+            }
+        }
+        catch (Exception)
+        {
+            m_lastTime = 0;
+        }
     }
 
     private string GetIp4HostName(string host)
@@ -307,7 +339,7 @@ public class rmNetConnection
     //
     // returns true if processed. False if packet was dropped due to excessive traffic...
     //
-    protected bool ProcessIncomingPacket(byte[] pData, int size, string from)
+    protected internal bool ProcessIncomingPacket(byte[] pData, int size, string from)
     {
 
         bool enquedOK = false;
@@ -394,9 +426,9 @@ public class rmNetConnection
     //
     public void ProcessIncomingPackets(rmNetMessageHandler handler)
     {
-        while (m_inQueue.Count > 0)
+        rmNetPacket packet;
+        while (m_inQueue.TryDequeue(out packet))
         {
-            rmNetPacket packet = m_inQueue.Dequeue();
             if (packet != null)
             {
                 if (handler != null)

@@ -4,7 +4,8 @@ using System.Net.Sockets;
 using UnityEngine;
 
 /// <summary>
-/// UDP connection with one client that both sends and receives on m_port. Sends go to
+/// UDP connection with one client that both sends and receives. A broadcast connection binds m_port;
+/// any other binds a free port, so a server on m_port of the same host can answer it. Sends go to
 /// m_strHostAddress.
 /// </summary>
 public class rmNetConnectionUdp : rmNetConnection {
@@ -27,10 +28,11 @@ public class rmNetConnectionUdp : rmNetConnection {
       // need.
       m_sendClient.Client.SetSocketOption(SocketOptionLevel.Socket,SocketOptionName.ReuseAddress,true);
       m_sendClient.Client.Bind(localpt);
+      m_sendClient.EnableBroadcast = true;
     }
     else {
       IPEndPoint sendEp = new IPEndPoint(IPAddress.Parse( m_strHostAddress ), m_port);
-      IPEndPoint localpt = new IPEndPoint(IPAddress.Any, m_port);
+      IPEndPoint localpt = new IPEndPoint(IPAddress.Any, 0);
 
       m_sendClient = new UdpClient();
       m_sendClient.Client.SetSocketOption(SocketOptionLevel.Socket,SocketOptionName.ReuseAddress,true);
@@ -64,14 +66,18 @@ public class rmNetConnectionUdp : rmNetConnection {
   private void EndAsyncReceive(IAsyncResult objResult) {
     IPEndPoint sender = new IPEndPoint(IPAddress.Any, m_port);
     // Runs on a thread-pool callback, not the Unity main thread. ProcessIncomingPacket is reached
-    // from that thread.
-    byte[] rcv = m_sendClient.EndReceive(objResult, ref sender);
-    string srcAddress = sender.Address.ToString();
-    // The next receive is armed only after a non-empty datagram. An empty one ends the receive
-    // loop.
-    if (rcv.Length > 0) {
-      ProcessIncomingPacket( rcv, rcv.Length, srcAddress );
-      BeginAsyncReceive();
+    // from that thread, so a client closed under a pending receive must not throw out of it.
+    try {
+      byte[] rcv = m_sendClient.EndReceive(objResult, ref sender);
+      string srcAddress = sender.Address.ToString();
+      // The next receive is armed only after a non-empty datagram. An empty one ends the receive
+      // loop.
+      if (rcv.Length > 0) {
+        ProcessIncomingPacket( rcv, rcv.Length, srcAddress );
+        BeginAsyncReceive();
+      }
+    } catch (Exception ) {
+      m_lastTime = 0;
     }
   }
 

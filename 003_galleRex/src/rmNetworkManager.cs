@@ -11,9 +11,13 @@ public class rmNetworkManager
 	/// </summary>
 	private	List<rmNetConnection> m_newConnectionList;
 
+	private rmNetConnection.rmProtocol m_protocol;
+	private rmNetListener m_listener;
+
 	//--------------
-	public rmNetworkManager()
+	public rmNetworkManager(rmNetConnection.rmProtocol protocol = rmNetConnection.rmProtocol.Tcp)
 	{
+		m_protocol = protocol;
 		m_connectionList = new List<rmNetConnection>();
 		m_newConnectionList = new List<rmNetConnection>();
 	}
@@ -23,15 +27,37 @@ public class rmNetworkManager
 		CreateListener(port);
 	}
 
-	public virtual void StartClient(string serverAddress, int serverPort) {}
+	public virtual void StartClient(string serverAddress, int serverPort)
+	{
+		rmNetConnection conn;
+		if(m_protocol == rmNetConnection.rmProtocol.Udp)
+		{
+			conn = new rmNetConnectionUdp();
+		}
+		else
+		{
+			conn = new rmNetConnectionTcp();
+		}
+		conn.Connect(serverAddress, serverPort);
+		AddConnection(conn);
+	}
 
 	public virtual void ShutDown()
 	{
+		if(m_listener != null)
+		{
+			m_listener.Stop();
+			m_listener = null;
+		}
 		CloseConnections();
 	}
 
 	//--------------
-	public virtual void CreateListener(int port) {}
+	public virtual void CreateListener(int port)
+	{
+		m_listener = new rmNetListener(this, m_protocol);
+		m_listener.Start(port);
+	}
 
 	//--------------
 	/// <summary>
@@ -42,10 +68,13 @@ public class rmNetworkManager
 	{
 		int retVal = 0;
 		// The duplicate check looks only at the main list, so a connection still waiting can be
-		// queued twice.
+		// queued twice. The listener's thread adds here too.
 		if((conn != null) && (m_connectionList.IndexOf(conn) == -1))
 		{
-			m_newConnectionList.Add(conn);
+			lock(m_newConnectionList)
+			{
+				m_newConnectionList.Add(conn);
+			}
 			retVal = conn.GetId();
 		}
 		return retVal;
@@ -122,7 +151,7 @@ public class rmNetworkManager
 
 	private void ProcessNewConnections()
 	{
-		if (m_newConnectionList.Count > 0)
+		lock (m_newConnectionList)
 		{
 			foreach (rmNetConnection conn in m_newConnectionList)
 			{

@@ -23,6 +23,7 @@ public class rmQuestManager : rmSingleton<rmQuestManager> {
 		
 		m_activeQuests = new List<rmQuest>();
 		m_nextQuestIds = new Stack<int>();
+		m_rewardManager = new rmQuestRewardManager();
 		
 		// For fresh start
 		SetActive(false);
@@ -236,9 +237,12 @@ public class rmQuestManager : rmSingleton<rmQuestManager> {
 	public void SetNextQuestId(int id)
 	{
 		// Zero and negative ids are dropped, because Update treats 0 from GetNextQuestId as "queue
-		// empty".
+		// empty". A queued quest switches the manager on.
 		if(id > 0)
+		{
 			m_nextQuestIds.Push(id);
+			SetActive(true);
+		}
 	}
 	
 	private int GetNextQuestId()

@@ -31,13 +31,15 @@ public class rmQuestRewardManager
 	
 	public virtual void ProcessReward(string rewards)
 	{
-		// GetRewards can return null even for non-empty input (for example ";;"), and the foreach
-		// would then throw.
-		if (rewards != null && rewards.Length > 0)
+		// GetRewards can return null even for non-empty input (for example ";;").
+		string []singleReward = GetRewards(rewards);
+		if (singleReward != null)
 		{
-			string []singleReward = GetRewards(rewards);
+			// Each reward, "name" or "name:param", is granted as an OnReward quest event.
 			foreach (string r in singleReward)
 			{
+				string[] p = r.Split(STR_QUEST_REWARD_PARAM_DELIMITER.ToCharArray());
+				rmSingleton<rmEventManager>.Get().CreateEvent(new rmEventQuest("OnReward", p[0].Trim(), p.Length > 1 ? p[1].Trim() : null));
 			}		
 		}
 	}

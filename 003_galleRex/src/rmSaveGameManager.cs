@@ -148,6 +148,11 @@ class rmSaveGameManager : rmSingleton<rmSaveGameManager>
                 {
                     m_dataHandler.Serialise(saveWriter);
                 }
+
+                foreach (rmObj obj in m_saveList)
+                {
+                    obj.Serialise(saveWriter);
+                }
                 
                 long saveEnd = ms.Position;
             }
@@ -169,16 +174,22 @@ class rmSaveGameManager : rmSingleton<rmSaveGameManager>
                 {
                     // Fewer than four bytes of data throws EndOfStreamException here.
                     int vers = saveReader.ReadInt32();
-                    // A different version returns false and leaves the handler untouched.
+                    // A different version returns false and leaves the handler and objects
+                    // untouched.
                     if (vers == rmSAVEGAME_VERSION)
                     {
+                        // Reads must mirror the writes in SaveGameData: version first, then the
+                        // handler's data, then each registered object's in list order.
                         if (m_dataHandler != null)
                         {
-                            // Reads must mirror the writes in SaveGameData: version first, then
-                            // the handler's data.
                             m_dataHandler.Serialise(saveReader);
-                            bRes = true;
                         }
+
+                        foreach (rmObj obj in m_saveList)
+                        {
+                            obj.Serialise(saveReader);
+                        }
+                        bRes = true;
                     }
                 }
             }

@@ -1,3 +1,5 @@
+using UnityEngine;
+
 public class rmScreenEffectManager
 {
 	/// <summary>
@@ -51,8 +53,10 @@ public class rmScreenEffectManager
 		return m_instance;
 	}
 
-	public void Startup()
+	public void Startup(Texture2D fadeTexture)
 	{
+		// Shared by every fade, rmScreenPanel included.
+		rmScreenEffectFade.m_fadeTexture = fadeTexture;
 		m_fadeEffect = rmObj.New<rmScreenEffectFade>();
 
 		// start it off faded out

@@ -59,6 +59,7 @@ public class rmTestClass : rmEventListener
   public override void Awake()
   {
     base.Awake();
+    SetListenGroup(rmEventGroup.Comms);
 
     rmTable theTable = new rmTable();
     theTable.LoadCSV("events");
@@ -227,7 +228,9 @@ public class rmTestClass : rmEventListener
     else
     {
       rmEventComm theCommEvent = (rmEventComm)theEvent;
-      ProcessServerResponse(theCommEvent.GetResponseData());
+      // A comm error carries no reply.
+
+        ProcessServerResponse(theCommEvent.GetResponseData());
     }
   }
 }

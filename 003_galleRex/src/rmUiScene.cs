@@ -244,10 +244,12 @@ public class rmUiScene : rmUiObject
 				// the deleted object's parent.
 				obj.DetachNodeHierarchy();
 				
-				for (rmUiObject child = obj.GetChild();
+				// The next sibling is read first: SetParent unlinks the child from it.
+				for (rmUiObject child = obj.GetChild(), next;
 					 child != null;
-					 child = child.GetSibling())
+					 child = next)
 				{
+					next = child.GetSibling();
 					if (child.IsBoundToParent())
 					{
 						child.DeleteMe();
@@ -335,10 +337,12 @@ public class rmUiScene : rmUiObject
 				
 				obj.DetachNodeHierarchy();
 				
-				for (rmUiObject child = obj.GetChild();
+				// The next sibling is read first: SetParent unlinks the child from it.
+				for (rmUiObject child = obj.GetChild(), next;
 					 child != null;
-					 child = child.GetSibling())
+					 child = next)
 				{
+					next = child.GetSibling();
 					if (child.IsBoundToParent())
 					{
 						child.DeleteMe();

@@ -49,11 +49,10 @@ public class rmUiSurface : rmUiObject
         height = rmUi.GetScreenBottom() - rmUi.GetScreenTop();
         x = m_localPos.x;
         y = m_localPos.y;       
-        // The vcenter flag sets x and the hcenter flag sets y. Example: a screen 800 wide and a
-        // surface 200 wide give x = (800 - 200) * 0.5 = 300.
-        if (vcenter)
-            x = (width - GetWidth()) * 0.5f;
+        // Example: a screen 800 wide and a surface 200 wide give x = (800 - 200) * 0.5 = 300.
         if (hcenter)
+            x = (width - GetWidth()) * 0.5f;
+        if (vcenter)
             y = (height - GetHeight()) * 0.5f;
         m_localPos.x = x;
         m_localPos.y = y;

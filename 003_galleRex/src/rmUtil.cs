@@ -53,10 +53,10 @@ public static class rmUtil
 		return from + (to - from) * (1.0f - t * t * t);
 	}
 
-	// part as a percentage of total: 50 of 200 gives 25.
+	// part as a percentage of total: 50 of 200 gives 25; 0 of nothing gives 0.
 	public static float GetPercent(int total, int part)
 	{
-		return part * 100.0f / total;
+		return total == 0 ? 0.0f : part * 100.0f / total;
 	}
 
 	// "m:ss", so 125 seconds gives "2:05".
@@ -78,7 +78,9 @@ public static class rmUtil
 
 	public static byte[] Mime64Decode(string mime)
 	{
-		return Convert.FromBase64String(mime);
+		// null on text that isn't base64: the save-data loader tests for it.
+		try { return Convert.FromBase64String(mime); }
+		catch (FormatException) { return null; }
 	}
 
 	public static byte[] StringToUTF8(string str)

@@ -19,7 +19,7 @@ class rmWebTest : MonoBehaviour {
   {
     const string strURL = "http://www.studio.example/index.html";
 
-    rmCommReqGet theReq = new rmCommReqGet();
+    rmCommReqGet theReq = rmSingleton<rmCommManager>.Get().CreateUnityGetObj();
     // Only the URL is supplied; the remaining arguments are null or false.
     theReq.Init(strURL, null, false, null, false);
     theReq.DoAction();

@@ -1,4 +1,4 @@
-// Part of the Unity engine stand-in: immediate-mode GUI (GUI, GUILayout, GUISkin, GUIStyle, Event). Draws nothing; records labels and buttons for EngineLoop.LastFrame.
+// Part of the Unity engine stand-in: immediate-mode GUI (GUI, GUILayout, GUISkin, GUIStyle, Event). Draws nothing; records labels, buttons and textures for EngineLoop.LastFrame.
 using System;
 
 namespace UnityEngine
@@ -87,9 +87,13 @@ namespace UnityEngine
 			return clientRect;
 		}
 
-		public static void DrawTexture(Rect position, Texture image) { }
+		public static void DrawTexture(Rect position, Texture image)
+		{
+			if (image != null)
+				Record("texture", image.name, position);
+		}
 
-		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) { }
+		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) { DrawTexture(position, image); }
 
 		public static void DrawTextureWithTexCoords(Rect position, Texture image, Rect texCoords, bool alphaBlend) { }
 	}

@@ -148,11 +148,14 @@ namespace UnityEngine
 		public bool loop;
 		public float volume = 1f;
 
-		public bool isPlaying { get; private set; }
+		bool m_playing;
 
-		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
-		public void Pause() { isPlaying = false; }
+		// Nothing is heard here, so a clip that doesn't loop is over as soon as it starts.
+		public bool isPlaying { get { return m_playing && loop; } }
+
+		public void Play() { m_playing = true; }
+		public void Stop() { m_playing = false; }
+		public void Pause() { m_playing = false; }
 	}
 
 	public class ParticleSystem : Component
