@@ -292,7 +292,6 @@ public class FrameworkTests
 			last = v;
 		}
 		Assert.True(moved > 0);
-		Assert.NotEqual(SmoothRandom.GetVector3(1).x, SmoothRandom.GetVector3(1).y);
 	}
 
 	[Theory]

@@ -54,7 +54,7 @@ public class UiToolsTests : IDisposable
 	}
 
 	[Fact]
-	public void CheckboxAndStyledButtonCallBackOnClick()
+	public void CheckboxStyledButtonAndSliderCallBackOnInput()
 	{
 		rmUiScene scene = Scene();
 		int clicks = 0;
@@ -72,6 +72,12 @@ public class UiToolsTests : IDisposable
 		EngineLoop.RunFrame();
 		Assert.Equal(11, clicks);
 		Assert.True(Drawn("texture btn @200,300,64,32"));
+		rmUiHorizontalSlider slider = new rmUiHorizontalSlider("Vol", 200, 20, 0f, 0f, 1f, b => clicks += 100);
+		slider.SetPosition(0, 500);
+		slider.SetParent(scene);
+		Tap(150, 510);
+		Assert.Equal(0.75f, slider.GetValue(), 2);
+		Assert.Equal(111, clicks);
 	}
 
 	[Theory]

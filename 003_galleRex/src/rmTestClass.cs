@@ -229,7 +229,7 @@ public class rmTestClass : rmEventListener
     {
       rmEventComm theCommEvent = (rmEventComm)theEvent;
       // A comm error carries no reply.
-
+      if(null != theCommEvent.GetResponseData())
         ProcessServerResponse(theCommEvent.GetResponseData());
     }
   }

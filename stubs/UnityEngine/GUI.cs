@@ -57,7 +57,18 @@ namespace UnityEngine
 			return Clicked(text) ? !value : value;
 		}
 
-		public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue) { return value; }
+		// A press on the slider's track moves the value to that point, as in Unity.
+		public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue)
+		{
+			Record("slider", value.ToString(), position);
+			Vector3 a = matrix.MultiplyPoint3x4(new Vector3(s_origin.x + position.x, s_origin.y + position.y, 0));
+			Vector3 b = matrix.MultiplyPoint3x4(new Vector3(s_origin.x + position.xMax, s_origin.y + position.y + position.height, 0));
+			Vector3 m = Input.mousePosition;
+			m.y = Screen.height - m.y;
+			if (!Input.GetMouseButtonDown(0) || m.x < a.x || m.x > b.x || m.y < a.y || m.y > b.y)
+				return value;
+			return leftValue + (rightValue - leftValue) * (m.x - a.x) / (b.x - a.x);
+		}
 
 		public static string TextField(Rect position, string text, int maxLength)
 		{

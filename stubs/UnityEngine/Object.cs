@@ -172,7 +172,7 @@ namespace UnityEngine
 		public Component AddComponent(string className)
 		{
 			Type t = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(className)).FirstOrDefault(x => x != null);
-			return AddComponent(t);
+			return t == null ? null : AddComponent(t);
 		}
 
 		internal Component AddComponent(Type type)
