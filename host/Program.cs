@@ -30,6 +30,14 @@ public static class Program
 		return board;
 	}
 
+	// A power-up model: hidden, with the renderer its fades colour.
+	static GameObject Model(string name, GameObject parent)
+	{
+		GameObject go = Child(name, parent, false);
+		go.AddComponent<MeshRenderer>();
+		return go;
+	}
+
 	static Texture2D Blank(string name, int w, int h)
 	{
 		Texture2D tex = new Texture2D(w, h);
@@ -44,7 +52,8 @@ public static class Program
 		return clip;
 	}
 
-	static void BuildScene()
+	// Tests build the same scene.
+	public static rmIxlaTecGame BuildScene()
 	{
 		GameObject cam = new GameObject("Main Camera");
 		cam.AddComponent<Camera>();
@@ -96,10 +105,10 @@ public static class Program
 			game.m_powerUpNodes[i] = Child("m_powerUpNode" + i, game.m_powerUpNodeRoot);
 			game.m_powerUpNodes[i].transform.position = new Vector3(0, i, 0);
 		}
-		game.m_powerUpBusFlush = Child("m_powerUpBusFlush", root, false);
-		game.m_powerUpRamFlush = Child("m_powerUpRamFlush", root, false);
-		game.m_powerUpDataSlow = Child("m_powerUpDataSlow", root, false);
-		game.m_powerUpAutoFire = Child("m_powerUpAutoFire", root, false);
+		game.m_powerUpBusFlush = Model("m_powerUpBusFlush", root);
+		game.m_powerUpRamFlush = Model("m_powerUpRamFlush", root);
+		game.m_powerUpDataSlow = Model("m_powerUpDataSlow", root);
+		game.m_powerUpAutoFire = Model("m_powerUpAutoFire", root);
 
 		// The background binary text: a prefab with a TextMesh, cloned by the spawner. Like a
 		// prefab it is out of the scene: it sits under an inactive holder while its clones run.
@@ -113,6 +122,7 @@ public static class Program
 		bg.SetActive(true);
 
 		root.SetActive(true);
+		return game;
 	}
 
 	static void PrintScreen()
