@@ -184,7 +184,7 @@ public class rmDigitalShotSpawner
     }
 
     /// <summary>
-    /// Returns the shot furthest down the board, or null if none has y above zero.
+    /// Returns the live shot furthest down the board, or null if none has y above zero.
     /// </summary>
     public rmDigitalShot GetLowestShot()
     {
@@ -192,7 +192,7 @@ public class rmDigitalShotSpawner
         rmDigitalShot res = null;
         foreach (rmDigitalShot d in m_activeList)
         {
-            if (d.m_pos.y > maxY)
+            if (d.m_pos.y > maxY && !d.m_killMe)
             {
                 res = d;
                maxY = d.m_pos.y;

@@ -559,7 +559,8 @@ public class rmIxlaTecGame : rmIxlaTecGameBase
 		rmSingleton<rmDigiLineManager>.Get().Update();
 		rmSingleton<rmCommManager>.Get().Update();
 
-		if( Input.GetKeyDown( KeyCode.Escape ) )
+		// While a change is pending, Back would reach the state being left, so it is not passed on.
+		if( Input.GetKeyDown( KeyCode.Escape ) && !IsStateChange() )
 		{
 			if( null != m_currState )
 			{

@@ -216,6 +216,7 @@ public class rmIxlaTecStateMainMenu : rmIxlaTecState {
       m_game.SaveGame();
 	  m_game.StopMusic(1.1f);
       rmIxlaTecGameStats.m_lastLevelFileName = "LevelData.csv";
+      rmIxlaTecGameStats.m_lastLevelMode = rmLevelMode.Story;
       rmSingleton<rmIxlaTecDbase>.Get().LoadLevelTable(rmIxlaTecGameStats.m_lastLevelFileName);
       rmSingleton<rmIxlaTecDbase>.Get().SetLevel(rmIxlaTecGameStats.m_lastLevelPlayed);
 

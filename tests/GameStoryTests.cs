@@ -1,0 +1,232 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// Story, Continue, the IRQ power-ups and saving, each played through the scene the host builds
+// with the desktop keys.
+public class GameStoryTests : IDisposable
+{
+	rmIxlaTecGame m_game;
+	string m_prefs = Directory.CreateTempSubdirectory("g1").FullName;
+
+	public void Dispose() { Directory.Delete(m_prefs, true); }
+
+	static object F(object o, string n)
+	{
+		for (Type t = o.GetType(); ; t = t.BaseType)
+		{
+			FieldInfo f = t.GetField(n, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance);
+			if (f != null)
+				return f.GetValue(o);
+		}
+	}
+
+	object State() { return F(m_game, "m_currState"); }
+
+	// A start of the program over m_prefs: the stats a new process would have, then the scene.
+	void Boot()
+	{
+		EngineLoop.Reset();
+		EngineLoop.ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Resources");
+		EngineLoop.PrefsFolder = m_prefs;
+		rmIxlaTecGameStats.ResetSaveGameData();
+		rmIxlaTecGameStats.m_unlocks = 0;
+		m_game = Program.BuildScene();
+		EngineLoop.RunFor(2);
+	}
+
+	static void Click(string label)
+	{
+		EngineLoop.ClickButton(label);
+		EngineLoop.RunFor(2);
+	}
+
+	static void Key(KeyCode key)
+	{
+		EngineLoop.PressKey(key);
+		EngineLoop.RunFor(2 * EngineLoop.FrameStep);
+	}
+
+	// Runs frames until the state is a T, noting every label drawn on the way.
+	T RunUntil<T>(List<string> seen = null) where T : rmIxlaTecState
+	{
+		for (int i = 0; i < 30 * 400 && !(State() is T); i++)
+		{
+			EngineLoop.RunFrame();
+			seen?.AddRange(EngineLoop.LastFrame());
+		}
+		return Assert.IsType<T>(State());
+	}
+
+	rmIxlaTecStateInLevel StartStory(string difficulty = "EASY")
+	{
+		Boot();
+		Click("UBERCOM 1101");
+		Click(difficulty);
+		return RunUntil<rmIxlaTecStateInLevel>();
+	}
+
+	// Q is the game's own key that ends a round at once.
+	rmIxlaTecStateInLevel SkipRounds(int n, List<string> seen = null)
+	{
+		for (int i = 0; i < n; i++)
+		{
+			Key(KeyCode.Q);
+			RunUntil<rmIxlaTecStateLevelCompleted>(seen);
+			RunUntil<rmIxlaTecStateInLevel>(seen);
+		}
+		return (rmIxlaTecStateInLevel)State();
+	}
+
+	static rmDigitalShot Plant(rmDigitalShotSpawner spawner, int val, float y)
+	{
+		rmDigitalShot shot = new rmDigitalShotDecimal(new rmDigiFont(), 2, val);
+		shot.SetData();
+		shot.m_mode = rmDigitalShot.Mode.Dropping;
+		shot.m_pos = new Vector3(24, y, 0);
+		((List<rmDigitalShot>)F(spawner, "m_activeList")).Add(shot);
+		return shot;
+	}
+
+	[Fact]
+	public void StoryPlaysFromTheMenuToTheWinScreen()
+	{
+		StartStory();
+		Assert.Equal(2, m_game.GetCredits());
+		Key(KeyCode.A);
+		RunUntil<rmIxlaTecStateLevelCompleted>();
+		Assert.Equal(16, rmIxlaTecGameStats.m_levelHitCount + rmIxlaTecGameStats.m_levelMissCount);
+		RunUntil<rmIxlaTecStateLevelCountdown>();
+		RunUntil<rmIxlaTecStateInLevel>();
+		Assert.Equal(1, rmIxlaTecDbase.Get().GetLevel());
+		var seen = new List<string>();
+		SkipRounds(6, seen);
+		Key(KeyCode.Q);
+		RunUntil<rmIxlaTecStateGameWin>();
+		Assert.Contains(seen, l => l.StartsWith("label DECIMAL TRAINING UNLOCKED"));
+		Assert.Equal(2 | 4 | 8, rmIxlaTecGameStats.m_unlocks);
+		Key(KeyCode.Escape);
+		RunUntil<rmIxlaTecStateMainMenu>();
+	}
+
+	[Theory]
+	[InlineData("EASY", rmIxlaTecDifficultyLevel.Easy, 0.85f)]
+	[InlineData("HARD", rmIxlaTecDifficultyLevel.Hard, 1.15f)]
+	public void RamFullEndsTheStoryAndGoesBackToTheMenu(string button, rmIxlaTecDifficultyLevel difficulty, float speed)
+	{
+		rmIxlaTecStateInLevel level = StartStory(button);
+		rmDigitalShotSpawner spawner = (rmDigitalShotSpawner)F(level, "m_shotSpawner");
+		Assert.Equal(speed, ((rmIxlaTecRoundData)F(level, "m_levelData")).m_speedModifier);
+		RunUntil<rmIxlaTecStateGameOver>();
+		Assert.True(spawner.IsAtMaxRam());
+		Assert.Equal(difficulty, rmIxlaTecGameStats.m_lastDifficultyx);
+		RunUntil<rmIxlaTecStateMainMenu>();
+	}
+
+	[Fact]
+	public void ContinueSpendsACreditAndResumesTheStoryAtTheSavedRound()
+	{
+		StartStory();
+		SkipRounds(1);
+		RunUntil<rmIxlaTecStateGameOver>();
+		RunUntil<rmIxlaTecStateMainMenu>();
+		// An arcade game in between leaves its own mode behind.
+		Click("ARCADE");
+		Click("EASY");
+		RunUntil<rmIxlaTecStateGameOver>();
+		RunUntil<rmIxlaTecStateMainMenu>();
+		Click("UBERCOM 1101");
+		Assert.Contains("button NEW GAME @70,400,500,80", EngineLoop.LastFrame());
+		Click("CONTINUE 2");
+		Assert.Equal(0, m_game.GetCredits());
+		rmIxlaTecStateInLevel level = RunUntil<rmIxlaTecStateInLevel>();
+		Assert.Equal(1, rmIxlaTecDbase.Get().GetLevel());
+		Assert.Equal(typeof(rmDigitalShotSpawner), F(level, "m_shotSpawner").GetType());
+	}
+
+	// Round 3 is decimal: a hit on 5, 7, 11 or 13 collects a power-up.
+	[Theory]
+	[InlineData(5, "Ram Flush")]
+	[InlineData(7, "Bus Flush")]
+	[InlineData(11, "Slo Mo")]
+	[InlineData(13, "Auto Fire")]
+	public void PowerUpCollectedFiresOnUpArrow(int val, string title)
+	{
+		StartStory();
+		rmIxlaTecStateInLevel level = SkipRounds(2);
+		EngineLoop.RunFor(3);
+		rmDigitalShotSpawner spawner = (rmDigitalShotSpawner)F(level, "m_shotSpawner");
+		rmDigitalShot target = Plant(spawner, 1, 40);
+		Plant(spawner, val, 60);
+		foreach (char c in Convert.ToString(val, 2))
+			Key(c == '1' ? KeyCode.RightArrow : KeyCode.LeftArrow);
+		Key(KeyCode.DownArrow);
+		var irq = (rmIrqBonus[])F(level, "m_currIrq");
+		Assert.Equal(title, irq[0].GetTitle());
+		if (val == 5)
+			spawner.IncRam(40);
+		EngineLoop.RunFrame();
+		Key(KeyCode.UpArrow);
+		Assert.Null(irq[0]);
+		EngineLoop.RunFor(1);
+		if (val == 5)
+			Assert.True(spawner.GetRamLevel() < 30);
+		else if (val == 11)
+			Assert.True(spawner.IsSlowed());
+		else
+			Assert.True(target.m_killMe);
+	}
+
+	// A number lost to RAM stays on the list until the next frame: a MOV then must not hit it too.
+	[Fact]
+	public void NumberLostToRamCannotBeHit()
+	{
+		rmIxlaTecStateInLevel level = StartStory();
+		EngineLoop.RunFor(3);
+		Key(KeyCode.RightArrow);
+		Plant((rmDigitalShotSpawner)F(level, "m_shotSpawner"), 1, 95);
+		Key(KeyCode.DownArrow);
+		Assert.Equal(1, rmIxlaTecGameStats.m_levelMissCount);
+		Assert.Equal(0, rmIxlaTecGameStats.m_levelHitCount);
+	}
+
+	[Fact]
+	public void SavedStateIsBackAfterARestart()
+	{
+		StartStory();
+		Key(KeyCode.A);
+		RunUntil<rmIxlaTecStateLevelCountdown>();
+		RunUntil<rmIxlaTecStateInLevel>();
+		SkipRounds(2);
+		RunUntil<rmIxlaTecStateGameOver>();
+		int score = rmIxlaTecGameStats.m_score;
+		Boot();
+		Assert.Equal(2, m_game.GetCredits());
+		Assert.Equal(2, rmIxlaTecGameStats.m_unlocks);
+		Assert.Equal(3, rmIxlaTecGameStats.m_lastLevelPlayed);
+		Assert.Equal(score, rmIxlaTecGameStats.m_hiScores[(int)rmLevelMode.Story, (int)rmIxlaTecDifficultyLevel.Easy].m_score);
+		Click("UBERCOM 1101");
+		Assert.Contains("button CONTINUE 4 @70,500,500,80", EngineLoop.LastFrame());
+	}
+
+	// A round's unlock code sets its training flag once, announced by a fly-in.
+	[Theory]
+	[InlineData(8, 2, 10, true)]
+	[InlineData(4, 4, 4, false)]
+	[InlineData(3, 0, 0, false)]
+	public void CompletedRoundUnlocksByItsCode(int code, int before, int after, bool flyIn)
+	{
+		Boot();
+		rmIxlaTecGameStats.m_unlocks = before;
+		rmIxlaTecRoundData data = new rmIxlaTecRoundData(0);
+		data.m_unlockCode = code;
+		m_game.SetNextState(new rmIxlaTecStateLevelCompleted(data));
+		var seen = new List<string>();
+		RunUntil<rmIxlaTecStateLevelCountdown>(seen);
+		Assert.Equal(after, rmIxlaTecGameStats.m_unlocks);
+		Assert.Equal(flyIn, seen.Exists(l => l.Contains("TRAINING UNLOCKED")));
+	}
+}

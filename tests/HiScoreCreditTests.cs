@@ -1,0 +1,164 @@
+using System;
+using System.IO;
+using System.Net.Http;
+using System.Reflection;
+using System.Text.Json.Nodes;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+// Hi-scores against the server stand-in, credits and the ad path, the licence check: each played
+// through the scene the host builds.
+public class HiScoreCreditTests : IClassFixture<RankServerFixture>, IDisposable
+{
+	string m_url;
+
+	public HiScoreCreditTests(RankServerFixture server) { m_url = server.m_url; }
+
+	public void Dispose() { Environment.SetEnvironmentVariable("UBERCOM_SERVER_URL", null); }
+
+	static object F(object o, string n) { return o.GetType().GetField(n, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o); }
+
+	static bool Shown(string s) { return EngineLoop.LastFrame().Exists(l => l.Contains(s)); }
+
+	// A new user's game; a restart clears the stats kept in statics.
+	rmIxlaTecGame Boot(string url = null)
+	{
+		EngineLoop.Reset();
+		EngineLoop.ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Resources");
+		EngineLoop.PrefsFolder = Directory.CreateTempSubdirectory("g3").FullName;
+		Environment.SetEnvironmentVariable("UBERCOM_SERVER_URL", url ?? m_url);
+		rmIxlaTecGameStats.ResetSaveGameData();
+		rmIxlaTecGame game = Program.BuildScene();
+		EngineLoop.RunFor(2);
+		return game;
+	}
+
+	static void Click(string label, float wait = 2)
+	{
+		EngineLoop.ClickButton(label);
+		EngineLoop.RunFor(wait);
+	}
+
+	// Runs frames until cond holds; replies come on other threads, so real time passes too.
+	static void RunUntil(Func<bool> cond, int sleep = 5)
+	{
+		for (int i = 0; i < 9000 && !cond(); i++)
+		{
+			EngineLoop.RunFrame();
+			Thread.Sleep(sleep);
+		}
+		Assert.True(cond());
+	}
+
+	void PlayArcadeToGameOver(rmIxlaTecGame game)
+	{
+		Click("ARCADE");
+		Click("EASY");
+		RunUntil(() => F(game, "m_currState") is rmIxlaTecStateGameOver, 0);
+	}
+
+	[Fact]
+	public void GameOverShowsTheRankAndHiScoresListTheGame()
+	{
+		rmIxlaTecGame game = Boot();
+		PlayArcadeToGameOver(game);
+		object over = F(game, "m_currState");
+		RunUntil(() => "1ST" == (string)F(over, "m_strRank"));
+		EngineLoop.RunFor(25);
+		Click("HI SCORES");
+		RunUntil(() => Shown("label YOU RANK 1ST") && Shown("label Arcade"));
+		Assert.True(Shown("label " + rmUtil.GetTimeString((int)rmIxlaTecGameStats.m_secondsLasted) + " "));
+	}
+
+	[Fact]
+	public void ResetClearsThePlayersRecordOnTheServer()
+	{
+		Boot();
+		// HI SCORES sends the local best, which the server keeps.
+		rmIxlaTecGameStats.m_hiScores[(int)rmLevelMode.Story, 0].m_score = 77;
+		Click("HI SCORES");
+		RunUntil(() => Shown("label YOU RANK 1ST"));
+		Click("RESET");
+		Click("YES");
+		RunUntil(() => Shown("label Arcade") && Shown("label UberCom 1101"));
+		Assert.Equal(0, rmIxlaTecGameStats.m_hiScores[(int)rmLevelMode.Story, 0].m_score);
+		EngineLoop.PressKey(KeyCode.Escape);
+		EngineLoop.RunFor(2);
+		Click("HI SCORES");
+		RunUntil(() => Shown("label Arcade") && Shown("label UberCom 1101"));
+		Assert.False(Shown("RANK"));
+	}
+
+	[Fact]
+	public void WithNoServerHiScoresShowNoRowsAndTheGameGoesOn()
+	{
+		rmIxlaTecGame game = Boot("http://127.0.0.1:" + RankServerFixture.FreePort() + "/");
+		Click("HI SCORES");
+		RunUntil(() => Shown("label Arcade") && Shown("label UberCom 1101"));
+		Assert.False(Shown("RANK"));
+		EngineLoop.PressKey(KeyCode.Escape);
+		EngineLoop.RunFor(2);
+		PlayArcadeToGameOver(game);
+		EngineLoop.RunFor(25);
+		Assert.True(Shown("button ARCADE"));
+	}
+
+	// Each game spends a credit; with none left GET CREDITS runs the ad's path and brings five.
+	[Fact]
+	public void GamesSpendCreditsAndGetCreditsAwardsFive()
+	{
+		rmIxlaTecGame game = Boot();
+		foreach (string mode in new[] { "ARCADE", "ARCADE", "UBERCOM 1101" })
+		{
+			int credits = game.GetCredits();
+			Click(mode);
+			Click("EASY");
+			Assert.Equal(credits - 1, game.GetCredits());
+			EngineLoop.PressKey(KeyCode.Escape);
+			EngineLoop.RunFor(2);
+			Click("Quit", 3);
+		}
+		Assert.True(Shown("button GET CREDITS"));
+		Assert.False(Shown("button ARCADE") || Shown("button UBERCOM 1101"));
+		Click("GET CREDITS");
+		Assert.Equal(5, PlayerPrefs.GetInt("CRD"));
+		Assert.True(Shown("button ARCADE") && Shown("button UBERCOM 1101"));
+		Assert.Equal(0, PlayerPrefs.GetInt("FullVersion"));
+		Assert.False(game.HasFullVersion());
+	}
+
+	[Fact]
+	public void LicenceCheckOnAndroidRunsAndIsRefused()
+	{
+		try
+		{
+			Application.platform = RuntimePlatform.Android;
+			rmIxlaTecGame game = Boot();
+			Assert.Equal(1, (int)F(game, "m_lvlCount"));
+			EngineLoop.RunFor(90);
+			// The check ran (one step) and was refused (another); a licensed answer gives 0.
+			Assert.Equal(3, (int)F(game, "m_lvlCount"));
+		}
+		finally
+		{
+			Application.platform = RuntimePlatform.LinuxPlayer;
+		}
+	}
+
+	// The server keeps each player's best and ranks by score, reading what EnCrypt makes.
+	[Fact]
+	public void ServerRanksTheBestScoreOfEachPlayer()
+	{
+		HttpClient http = new HttpClient();
+		int Rank(string id, int score)
+		{
+			string json = "{\"id\":\"" + id + "\",\"gametype\":\"story\",\"acc\":0,\"hits\":0,\"score\":" + score + ",\"rounds\":0,\"key\":0,\"reset\":0,\"rankonly\":1,\"diff\":2}";
+			string data = Uri.EscapeDataString(rmUtil.EnCrypt(json, "RANK_ENCRYPTION_KEY_PLACEHOLDER"));
+			string reply = http.GetStringAsync(m_url + "hiscore_new?action=rank&data=" + data).Result;
+			return (int)JsonNode.Parse(reply)["data"];
+		}
+		string a = Guid.NewGuid().ToString(), b = Guid.NewGuid().ToString(), c = Guid.NewGuid().ToString();
+		Assert.Equal(new[] { 1, 1, 2, 3 }, new[] { Rank(a, 30), Rank(b, 50), Rank(c, 40), Rank(a, 20) });
+	}
+}
