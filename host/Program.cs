@@ -134,6 +134,9 @@ public static class Program
 	public static void Main()
 	{
 		EngineLoop.ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Resources");
+		// Runs talk to this machine, never the game's own server: the server stand-in's port unless set.
+		if (null == Environment.GetEnvironmentVariable("UBERCOM_SERVER_URL"))
+			Environment.SetEnvironmentVariable("UBERCOM_SERVER_URL", "http://127.0.0.1:5101/");
 		BuildScene();
 		Console.WriteLine("commands: wait SECONDS | click LABEL | key NAME | tap X Y | screen | quit");
 		EngineLoop.RunFor(2.0f);

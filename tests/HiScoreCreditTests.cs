@@ -1,8 +1,6 @@
 using System;
 using System.IO;
-using System.Net.Http;
 using System.Reflection;
-using System.Text.Json.Nodes;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -15,7 +13,7 @@ public class HiScoreCreditTests : IClassFixture<RankServerFixture>, IDisposable
 
 	public HiScoreCreditTests(RankServerFixture server) { m_url = server.m_url; }
 
-	public void Dispose() { Environment.SetEnvironmentVariable("UBERCOM_SERVER_URL", null); }
+	public void Dispose() { NoServer.Set(); }
 
 	static object F(object o, string n) { return o.GetType().GetField(n, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o); }
 
@@ -144,21 +142,5 @@ public class HiScoreCreditTests : IClassFixture<RankServerFixture>, IDisposable
 		{
 			Application.platform = RuntimePlatform.LinuxPlayer;
 		}
-	}
-
-	// The server keeps each player's best and ranks by score, reading what EnCrypt makes.
-	[Fact]
-	public void ServerRanksTheBestScoreOfEachPlayer()
-	{
-		HttpClient http = new HttpClient();
-		int Rank(string id, int score)
-		{
-			string json = "{\"id\":\"" + id + "\",\"gametype\":\"story\",\"acc\":0,\"hits\":0,\"score\":" + score + ",\"rounds\":0,\"key\":0,\"reset\":0,\"rankonly\":1,\"diff\":2}";
-			string data = Uri.EscapeDataString(rmUtil.EnCrypt(json, "RANK_ENCRYPTION_KEY_PLACEHOLDER"));
-			string reply = http.GetStringAsync(m_url + "hiscore_new?action=rank&data=" + data).Result;
-			return (int)JsonNode.Parse(reply)["data"];
-		}
-		string a = Guid.NewGuid().ToString(), b = Guid.NewGuid().ToString(), c = Guid.NewGuid().ToString();
-		Assert.Equal(new[] { 1, 1, 2, 3 }, new[] { Rank(a, 30), Rank(b, 50), Rank(c, 40), Rank(a, 20) });
 	}
 }

@@ -17,7 +17,8 @@ class rmWebTest : MonoBehaviour {
 
   public rmCommReq Test()
   {
-    const string strURL = "http://www.studio.example/index.html";
+    // The page comes from a setting, RM_WEBTEST_URL, whose default is the studio's page.
+    string strURL = System.Environment.GetEnvironmentVariable("RM_WEBTEST_URL") ?? "http://www.studio.example/index.html";
 
     rmCommReqGet theReq = rmSingleton<rmCommManager>.Get().CreateUnityGetObj();
     // Only the URL is supplied; the remaining arguments are null or false.
