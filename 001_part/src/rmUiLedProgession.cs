@@ -146,8 +146,8 @@ public class rmUiLedProgession : rmUiLedDisplay
 
 			m_texture.SetPixel(x  ,y,m_gridColour[idx]);
 			m_texture.SetPixel(x+1,y,m_gridColour[idx]);
-			m_texture.SetPixel(x+2,y,m_gridColour[idx]);
-			m_texture.SetPixel(x+2,y,m_gridColour[idx]);
+			m_texture.SetPixel(x  ,y+1,m_gridColour[idx]);
+			m_texture.SetPixel(x+1,y+1,m_gridColour[idx]);
 
         }
 
