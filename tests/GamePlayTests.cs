@@ -3,58 +3,16 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static GameRun;
 
 // The start, arcade, training and pause, played with the host's keys and clicks on the scene it builds.
 public class GamePlayTests
 {
-	static object F(object o, string n)
-	{
-		for (Type t = o.GetType(); ; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(n, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance);
-			if (f != null)
-				return f.GetValue(o);
-		}
-	}
-
 	static rmIxlaTecState State(rmIxlaTecGame game) { return (rmIxlaTecState)F(game, "m_currState"); }
 
 	static bool Shown(string line) { return EngineLoop.LastFrame().Exists(l => l.StartsWith(line + " @")); }
-
-	// A start of the program: the stats a restart clears begin afresh; prefs stay in the given folder.
-	static rmIxlaTecGame Boot(string prefs = null)
-	{
-		EngineLoop.Reset();
-		EngineLoop.ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Resources");
-		EngineLoop.PrefsFolder = prefs ?? Directory.CreateTempSubdirectory("g2").FullName;
-		rmIxlaTecGameStats.ResetSaveGameData();
-		rmIxlaTecGameStats.m_unlocks = rmIxlaTecGameStats.m_arcadeCount = 0;
-		rmIxlaTecGame game = Program.BuildScene();
-		EngineLoop.RunFor(2);
-		return game;
-	}
-
-	static void Click(string label, float wait = 2)
-	{
-		EngineLoop.ClickButton(label);
-		EngineLoop.RunFor(wait);
-	}
-
-	static void Key(KeyCode key, float wait = 0)
-	{
-		EngineLoop.PressKey(key);
-		EngineLoop.RunFor(2 * EngineLoop.FrameStep + wait);
-	}
-
-	static void RunUntil(Func<bool> done)
-	{
-		for (int i = 0; i < 9000 && !done(); i++)
-			EngineLoop.RunFrame();
-		Assert.True(done());
-	}
 
 	[Fact]
 	public void StartShowsTheMenuAndEscapeGoesBackEachTime()

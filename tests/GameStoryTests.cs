@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static GameRun;
 
 // Story, Continue, the IRQ power-ups and saving, each played through the scene the host builds
 // with the desktop keys.
@@ -14,41 +14,7 @@ public class GameStoryTests : IDisposable
 
 	public void Dispose() { Directory.Delete(m_prefs, true); }
 
-	static object F(object o, string n)
-	{
-		for (Type t = o.GetType(); ; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(n, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance);
-			if (f != null)
-				return f.GetValue(o);
-		}
-	}
-
 	object State() { return F(m_game, "m_currState"); }
-
-	// A start of the program over m_prefs: the stats a new process would have, then the scene.
-	void Boot()
-	{
-		EngineLoop.Reset();
-		EngineLoop.ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Resources");
-		EngineLoop.PrefsFolder = m_prefs;
-		rmIxlaTecGameStats.ResetSaveGameData();
-		rmIxlaTecGameStats.m_unlocks = 0;
-		m_game = Program.BuildScene();
-		EngineLoop.RunFor(2);
-	}
-
-	static void Click(string label)
-	{
-		EngineLoop.ClickButton(label);
-		EngineLoop.RunFor(2);
-	}
-
-	static void Key(KeyCode key)
-	{
-		EngineLoop.PressKey(key);
-		EngineLoop.RunFor(2 * EngineLoop.FrameStep);
-	}
 
 	// Runs frames until the state is a T, noting every label drawn on the way.
 	T RunUntil<T>(List<string> seen = null) where T : rmIxlaTecState
@@ -63,7 +29,7 @@ public class GameStoryTests : IDisposable
 
 	rmIxlaTecStateInLevel StartStory(string difficulty = "EASY")
 	{
-		Boot();
+		m_game = Boot(m_prefs);
 		Click("UBERCOM 1101");
 		Click(difficulty);
 		return RunUntil<rmIxlaTecStateInLevel>();
@@ -203,7 +169,7 @@ public class GameStoryTests : IDisposable
 		SkipRounds(2);
 		RunUntil<rmIxlaTecStateGameOver>();
 		int score = rmIxlaTecGameStats.m_score;
-		Boot();
+		m_game = Boot(m_prefs);
 		Assert.Equal(2, m_game.GetCredits());
 		Assert.Equal(2, rmIxlaTecGameStats.m_unlocks);
 		Assert.Equal(3, rmIxlaTecGameStats.m_lastLevelPlayed);
@@ -219,7 +185,7 @@ public class GameStoryTests : IDisposable
 	[InlineData(3, 0, 0, false)]
 	public void CompletedRoundUnlocksByItsCode(int code, int before, int after, bool flyIn)
 	{
-		Boot();
+		m_game = Boot(m_prefs);
 		rmIxlaTecGameStats.m_unlocks = before;
 		rmIxlaTecRoundData data = new rmIxlaTecRoundData(0);
 		data.m_unlockCode = code;

@@ -1,9 +1,8 @@
 using System;
-using System.IO;
-using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using Xunit;
+using static GameRun;
 
 // Hi-scores against the server stand-in, credits and the ad path, the licence check: each played
 // through the scene the host builds.
@@ -15,39 +14,10 @@ public class HiScoreCreditTests : IClassFixture<RankServerFixture>, IDisposable
 
 	public void Dispose() { NoServer.Set(); }
 
-	static object F(object o, string n) { return o.GetType().GetField(n, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o); }
-
 	static bool Shown(string s) { return EngineLoop.LastFrame().Exists(l => l.Contains(s)); }
 
-	// A new user's game; a restart clears the stats kept in statics.
-	rmIxlaTecGame Boot(string url = null)
-	{
-		EngineLoop.Reset();
-		EngineLoop.ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Resources");
-		EngineLoop.PrefsFolder = Directory.CreateTempSubdirectory("g3").FullName;
-		Environment.SetEnvironmentVariable("UBERCOM_SERVER_URL", url ?? m_url);
-		rmIxlaTecGameStats.ResetSaveGameData();
-		rmIxlaTecGame game = Program.BuildScene();
-		EngineLoop.RunFor(2);
-		return game;
-	}
-
-	static void Click(string label, float wait = 2)
-	{
-		EngineLoop.ClickButton(label);
-		EngineLoop.RunFor(wait);
-	}
-
-	// Runs frames until cond holds; replies come on other threads, so real time passes too.
-	static void RunUntil(Func<bool> cond, int sleep = 5)
-	{
-		for (int i = 0; i < 9000 && !cond(); i++)
-		{
-			EngineLoop.RunFrame();
-			Thread.Sleep(sleep);
-		}
-		Assert.True(cond());
-	}
+	// Replies come on other threads, so real time passes between frames too.
+	static void RunUntil(Func<bool> cond, int sleep = 5) { GameRun.RunUntil(cond, () => Thread.Sleep(sleep)); }
 
 	void PlayArcadeToGameOver(rmIxlaTecGame game)
 	{
@@ -59,7 +29,7 @@ public class HiScoreCreditTests : IClassFixture<RankServerFixture>, IDisposable
 	[Fact]
 	public void GameOverShowsTheRankAndHiScoresListTheGame()
 	{
-		rmIxlaTecGame game = Boot();
+		rmIxlaTecGame game = Boot(serverUrl: m_url);
 		PlayArcadeToGameOver(game);
 		object over = F(game, "m_currState");
 		RunUntil(() => "1ST" == (string)F(over, "m_strRank"));
@@ -72,7 +42,7 @@ public class HiScoreCreditTests : IClassFixture<RankServerFixture>, IDisposable
 	[Fact]
 	public void ResetClearsThePlayersRecordOnTheServer()
 	{
-		Boot();
+		Boot(serverUrl: m_url);
 		// HI SCORES sends the local best, which the server keeps.
 		rmIxlaTecGameStats.m_hiScores[(int)rmLevelMode.Story, 0].m_score = 77;
 		Click("HI SCORES");
@@ -91,7 +61,7 @@ public class HiScoreCreditTests : IClassFixture<RankServerFixture>, IDisposable
 	[Fact]
 	public void WithNoServerHiScoresShowNoRowsAndTheGameGoesOn()
 	{
-		rmIxlaTecGame game = Boot("http://127.0.0.1:" + RankServerFixture.FreePort() + "/");
+		rmIxlaTecGame game = Boot(serverUrl: "http://127.0.0.1:" + RankServerFixture.FreePort() + "/");
 		Click("HI SCORES");
 		RunUntil(() => Shown("label Arcade") && Shown("label UberCom 1101"));
 		Assert.False(Shown("RANK"));
@@ -106,7 +76,7 @@ public class HiScoreCreditTests : IClassFixture<RankServerFixture>, IDisposable
 	[Fact]
 	public void GamesSpendCreditsAndGetCreditsAwardsFive()
 	{
-		rmIxlaTecGame game = Boot();
+		rmIxlaTecGame game = Boot(serverUrl: m_url);
 		foreach (string mode in new[] { "ARCADE", "ARCADE", "UBERCOM 1101" })
 		{
 			int credits = game.GetCredits();
@@ -132,7 +102,7 @@ public class HiScoreCreditTests : IClassFixture<RankServerFixture>, IDisposable
 		try
 		{
 			Application.platform = RuntimePlatform.Android;
-			rmIxlaTecGame game = Boot();
+			rmIxlaTecGame game = Boot(serverUrl: m_url);
 			Assert.Equal(1, (int)F(game, "m_lvlCount"));
 			EngineLoop.RunFor(90);
 			// The check ran (one step) and was refused (another); a licensed answer gives 0.
