@@ -12,25 +12,25 @@ internal class rmSaveGameDataHandlerBase
 	}
 	
 	/// <summary>
-	/// Writes the number of active quests followed by their ids; reading must use the same order.
+	/// Writes a count followed by that many strings; reading must use the same order.
 	/// </summary>
 	internal virtual void Serialise( BinaryWriter bw )
 	{
-		rmQuest[] quests = rmSingleton<rmQuestManager>.Get().GetActiveQuests( int.MaxValue ) ?? new rmQuest[0];
-		bw.Write( quests.Length );
-		foreach ( rmQuest quest in quests )
+		int numStrings = 100;
+		bw.Write( numStrings );
+		for (int i=0;i<numStrings; i++ )
 		{
-			bw.Write( quest.GetQuestId() );
+			bw.Write( " Someone Was Here " );	
 		}
 	}
 	
 	internal virtual void Serialise( BinaryReader br )
 	{
-		int numQuests = br.ReadInt32();
-		for (int i=0;i<numQuests; i++ )
+		int numStrings = br.ReadInt32();
+		for (int i=0;i<numStrings; i++ )
 		{
-			// Each quest is queued, so the quest manager starts it again at its first step.
-			rmSingleton<rmQuestManager>.Get().SetNextQuestId( br.ReadInt32() );
+			// The strings are read only to move the stream forward, and their values are dropped.
+			String str = br.ReadString();
 		}
 	}
 }

@@ -2,6 +2,9 @@ using UnityEngine;
 
 public class rmSprite2d : rmSprite
 {
+	public const int ENABLE_FLAG = rmOBJ_FLAG_UPDATE;
+	public const int VISIBLE_FLAG = rmOBJ_FLAG_RENDER;
+
 	//-----------------------------------------------------------------------------------
 	override public void Awake()
 	{

@@ -6,7 +6,6 @@ namespace UnityEngine.Advertisements
 	public enum ShowResult
 	{
 		Failed,
-		Skipped,
 		Finished
 	}
 
@@ -17,8 +16,8 @@ namespace UnityEngine.Advertisements
 
 	public static class Advertisement
 	{
-		// False as the service answers off a phone; only a test sets it.
-		public static bool isSupported { get; set; }
+		// False as the service answers off a phone.
+		public static bool isSupported { get { return false; } }
 
 		public static void Initialize(string appId, bool testMode)
 		{

@@ -3,23 +3,17 @@ namespace UnityEngine
 {
 	public enum KeyCode
 	{
-		None = 0,
-		Backspace = 8,
-		Tab = 9,
-		Return = 13,
 		Escape = 27,
 		Space = 32,
-		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+		A = 97, C = 99, L = 108, O = 111, P = 112, Q = 113, X = 120, Z = 122,
 		UpArrow = 273, DownArrow, RightArrow, LeftArrow,
 		RightShift = 303, LeftShift
 	}
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase { Began, Moved, Ended }
 
 	public struct Touch
 	{
-		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
 		public Vector2 deltaPosition { get; set; }
 		public TouchPhase phase { get; set; }
@@ -33,22 +27,18 @@ namespace UnityEngine
 		public static implicit operator LayerMask(int intVal) { return new LayerMask { value = intVal }; }
 	}
 
-	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+	public enum FontStyle { Normal, Bold }
 
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight }
 
-	public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
+	public enum ScaleMode { StretchToFill }
 
 	public enum TextureFormat { ARGB32 = 5, DXT5 = 12 }
 
-	public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
+	public enum PrimitiveType { Cube }
 
 	public enum RuntimePlatform
 	{
-		OSXEditor = 0,
-		OSXPlayer = 1,
-		WindowsPlayer = 2,
-		WindowsEditor = 7,
 		IPhonePlayer = 8,
 		Android = 11,
 		LinuxPlayer = 13
@@ -56,5 +46,5 @@ namespace UnityEngine
 
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
-	public enum EventType { Repaint = 7, Layout = 8 }
+	public enum EventType { Repaint = 7 }
 }

@@ -147,7 +147,6 @@ namespace UnityEngine
 		public GUIStyle label = new GUIStyle();
 		public GUIStyle toggle = new GUIStyle();
 		public GUIStyle button = new GUIStyle();
-		public GUIStyle box = new GUIStyle();
 
 		public GUIStyle GetStyle(string styleName)
 		{
@@ -156,7 +155,6 @@ namespace UnityEngine
 				case "label": return label;
 				case "toggle": return toggle;
 				case "button": return button;
-				case "box": return box;
 			}
 			Debug.LogWarning("Unable to find style '" + styleName + "' in skin '" + name + "'");
 			return new GUIStyle();

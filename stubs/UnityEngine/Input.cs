@@ -40,7 +40,7 @@ namespace UnityEngine
 		internal static void Press(float x, float y, TouchPhase phase)
 		{
 			Vector2 p = new Vector2(x, y);
-			s_touches.Add(new Touch { fingerId = 0, position = p, phase = phase });
+			s_touches.Add(new Touch { position = p, phase = phase });
 			mousePosition = p;
 			s_mouse = phase == TouchPhase.Began;
 			s_mouseDown = s_mouse;

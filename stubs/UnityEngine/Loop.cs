@@ -96,13 +96,6 @@ namespace UnityEngine
 
 		public static List<string> LastFrame() { return new List<string>(s_gui); }
 
-		public static void Pause(bool paused)
-		{
-			foreach (MonoBehaviour mb in s_behaviours.ToArray())
-				if (!mb.m_destroyed)
-					mb.Call("OnApplicationPause", paused);
-		}
-
 		public static void Reset()
 		{
 			foreach (GameObject go in s_objects.ToArray())

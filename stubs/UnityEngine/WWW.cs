@@ -16,8 +16,6 @@ namespace UnityEngine
 		volatile bool m_isDone;
 		byte[] m_bytes = new byte[0];
 
-		public WWW(string url) : this(url, null, null) { }
-
 		public WWW(string url, byte[] postData, Hashtable headers)
 		{
 			HttpRequestMessage req = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
