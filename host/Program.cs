@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Reflection;
+using System.Threading;
 using UnityEngine;
 
 /// <summary>
@@ -131,6 +132,20 @@ public static class Program
 			Console.WriteLine(line);
 	}
 
+	// Frames run faster than the wall clock, but a server's reply comes in real time: while a request
+	// is out, each frame takes its own step of wall time, as in the game.
+	static void Wait(float seconds)
+	{
+		for (float t = EngineLoop.FrameStep / 2; t < seconds && !EngineLoop.Quit; t += EngineLoop.FrameStep)
+		{
+			long start = Environment.TickCount64;
+			EngineLoop.RunFrame();
+			int left = (int)(EngineLoop.FrameStep * 1000 - (Environment.TickCount64 - start));
+			if (left > 0 && Array.Exists((rmCommReq[])UnityEngine.Object.FindObjectsOfType(typeof(rmCommReq)), r => !r.IsDone()))
+				Thread.Sleep(left);
+		}
+	}
+
 	public static void Main()
 	{
 		EngineLoop.ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Resources");
@@ -151,7 +166,7 @@ public static class Program
 				switch (arg.Length > 0 ? arg[0] : "")
 				{
 					case "wait":
-						EngineLoop.RunFor(float.Parse(rest, CultureInfo.InvariantCulture));
+						Wait(float.Parse(rest, CultureInfo.InvariantCulture));
 						break;
 					case "click":
 						EngineLoop.ClickButton(rest);

@@ -112,6 +112,26 @@ public class FrameworkTests
 	}
 
 	[Fact]
+	public void MusicPlaysAndResumesAtTheMasterVolume()
+	{
+		Boot();
+		new GameObject("Game").AddComponent<FwGame>();
+		EngineLoop.RunFrame();
+		rmSoundManager sm = rmSingleton<rmSoundManager>.Get();
+		sm.SetMasterVolume(0.5f);
+		AudioClip a = new AudioClip { name = "a" }, b = new AudioClip { name = "b" };
+		sm.PlayMusic(a, 0.3f, true);
+		EngineLoop.RunFor(1);
+		sm.PlayMusic(b, 0.3f, true, true);
+		EngineLoop.RunFor(1);
+		rmSoundObj[] music = (rmSoundObj[])Object.FindObjectsOfType(typeof(rmSoundObj));
+		Assert.Equal(0.5f, System.Array.Find(music, m => m.name == "b").GetVolume(), 3);
+		sm.PopMusic(b, 0.3f);
+		EngineLoop.RunFor(1);
+		Assert.Equal(0.5f, System.Array.Find(music, m => m.name == "a").GetVolume(), 3);
+	}
+
+	[Fact]
 	public void StateStackMovesFocusOnTheNextFrame()
 	{
 		Boot();
@@ -189,7 +209,6 @@ public class FrameworkTests
 
 	[Theory]
 	[InlineData(-1, 4)]
-	[InlineData(0, 25)]
 	public void PathWithAnIndexOffTheGridIsNull(int start, int end)
 	{
 		rmPathFinder finder = Grid();

@@ -36,18 +36,13 @@ public class QuestTests
 
 	void Write(string name, string text) { File.WriteAllText(Path.Combine(m_dir, name), text); }
 
-	// A blank texture and .rnm frame data with count frames of w x h.
-	void Font(string name, int count, int w, int h)
+	// The story font and panel the library ships, beside the test's own scripts.
+	void ShippedArt()
 	{
+		string shipped = Path.Combine(AppContext.BaseDirectory, "Resources");
 		Directory.CreateDirectory(Path.Combine(m_dir, "Textures"));
-		File.WriteAllBytes(Path.Combine(m_dir, "Textures", name + ".png"), Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAQAAAC1HAwCAAAAC0lEQVR42mNkYAAAAAYAAjCB0C8AAAAASUVORK5CYII="));
-		using (BinaryWriter bw = new BinaryWriter(File.Create(Path.Combine(m_dir, name + ".rnm"))))
-		{
-			bw.Write(0x52414E4Du); bw.Write((uint)count); bw.Write(0u); bw.Write(0u);
-			for (int i = 0; i < count; i++)
-				foreach (float f in new float[] { 0, 0, 1, 1, w, h })
-					bw.Write(f);
-		}
+		foreach (string f in new[] { "PeledaFont.rnm.bytes", "Panel.rnm.bytes", "Textures/PeledaFont.png", "Textures/Panel.png" })
+			File.Copy(Path.Combine(shipped, f), Path.Combine(m_dir, f));
 	}
 
 	// Starts the managers as rmGameManagerBase does; restart keeps the folders of the last run.
@@ -59,8 +54,7 @@ public class QuestTests
 			m_dir = Directory.CreateTempSubdirectory("h9").FullName;
 			EngineLoop.ResourcesFolder = EngineLoop.PrefsFolder = m_dir;
 			rmTable.DataFolder = Path.Combine(m_dir, "Data");
-			Font("PeledaFont", 74, 8, 12);
-			Font("Panel", 1, 800, 300);
+			ShippedArt();
 			QuestRecorder.s_seen.Clear();
 		}
 		rmResourceManager.Destroy(); rmResourceManager.Create(); rmResourceManager.Get().Startup(null);
@@ -154,11 +148,11 @@ public class QuestTests
 	public void ChainedScriptStartsWhenTheFirstQuestEnds()
 	{
 		Boot();
-		Write("b.rms", "ADDQUEST,Second,,Then this\nADDQSTEP,Wait,OnX,,,1,,,,,0,0,,\n");
+		Write("b.rms", "ADDQUEST,Chest,,Then this\nADDQSTEP,Wait,OnX,,,1,,,,,0,0,,\nADDQUEST,Exit,,Last\nADDQSTEP,Wait,OnX,,,1,,,,,0,0,,\n");
 		Write("a.rms", "ADDQUEST,First,;;,Do this\nADDQSTEP,Done,None,,,0,,,,,0,0,,\nADDQCHAIN,b\n");
 		rmQuestManager.Get().LoadQuestScript("a");
 		EngineLoop.RunFor(0.5f);
-		Assert.Equal("*Second", rmQuestManager.Get().GetActiveQuests(5)[0].GetTitle());
+		Assert.Equal("*Chest", rmQuestManager.Get().GetActiveQuests(5)[0].GetTitle());
 	}
 
 	[Theory]

@@ -129,16 +129,22 @@ public class UiToolsTests : IDisposable
 	public void WindowDrawsItsChildrenInsideAndTheyAnswerClicks()
 	{
 		int clicks = 0;
+		rmUiScene scene = Scene();
 		rmUiWindow window = new rmUiWindow(300, 200, "Options");
 		window.SetPosition(100, 100);
-		window.SetParent(Scene());
+		window.SetParent(scene);
 		rmUiButton ok = new rmUiButton("Ok", 80, 30, b => clicks++);
 		ok.SetPosition(10, 40);
 		ok.SetParent(window);
+		// What follows the window in its scene keeps its own place.
+		rmUiLine line = new rmUiLine(200, 2, Color.white);
+		line.SetPosition(0, 460);
+		line.SetParent(scene);
 		EngineLoop.ClickButton("Ok");
 		EngineLoop.RunFrame();
 		Assert.True(Drawn("window Options @100,100,300,200"));
 		Assert.True(Drawn("button Ok @110,140,80,30"));
+		Assert.True(Drawn("texture  @0,460,200,2"));
 		Assert.Equal(1, clicks);
 	}
 
@@ -275,7 +281,7 @@ public class UiToolsTests : IDisposable
 	{
 		string src = Folder("src", "notes.txt"), dst = Folder("dst");
 		File.WriteAllLines(src + "rmA.cs", new[] {
-			"// note", "/*", " block", "*/", "class A", "{", "", "\tDebug.Log(\"x\");",
+			"// note", "/*", " block", "*/", "/* one-line note */", "class A", "{", "", "\tDebug.Log(\"x\");",
 			"\trmUtil.Assert(true);", "\tint a; // tail", "\tint /* in */b;", "}" });
 		Run("rmFileTrimmer", src, dst, Tool("rmSourceParser"));
 		string[] lines = File.ReadAllLines(dst + "rmA.cs");
@@ -297,7 +303,7 @@ public class UiToolsTests : IDisposable
 		}
 		finally { Directory.SetCurrentDirectory(saved); }
 		string[] lines = File.ReadAllLines(m_dir + "FileList.txt").Where(l => l != "").ToArray();
-		Assert.Equal(new[] { "Count 2", "**Assets/a.png", "Assets/b.png", "Used Count 1", "Assets/a.png", "Del Count 1", "del Assets/b.png/Y" }, lines);
+		Assert.Equal(new[] { "Count 2", "**Assets/a.png", "Assets/b.png", "Used Count 1", "Assets/a.png", "Del Count 1", "del Assets/b.png /Y" }, lines);
 	}
 
 	[Fact]

@@ -82,7 +82,7 @@ class rmToolAssetCount
             }
             else
             {
-                m_unusedFiles.Add("del " + m_allFiles[i] + "/Y");
+                m_unusedFiles.Add("del " + m_allFiles[i] + " /Y");
             }
         }
     }

@@ -44,8 +44,8 @@ class rmQuestScriptParser : rmScriptParser
 	}
 
 	/// <summary>
-	/// Format: ADDQCHAIN,name. Loads the named script, points the current quest's NextId at the
-	/// returned quest, then continues from that quest.
+	/// Format: ADDQCHAIN,name. Loads the named script, points the current quest's NextId at its
+	/// first quest, then continues from its last quest.
 	/// </summary>
 	private bool ProcessQuestChain( string[] tokens )
 	{
@@ -55,7 +55,8 @@ class rmQuestScriptParser : rmScriptParser
 			return false;
 		}
 		
-		rmQuestRec rec = m_qManager.LoadQuestScript( GetString( tokens[1] ), false );
+		rmQuestScriptParser chain = new rmQuestScriptParser();
+		rmQuestRec rec = chain.Parse( GetString( tokens[1] ), m_qManager, m_dbase ) ? chain.GetFirstQuest() : null;
 		if( rec != null )
 		{
 			if( m_currQuest != null )
@@ -68,7 +69,7 @@ class rmQuestScriptParser : rmScriptParser
 				}
 			}
 			
-			m_currQuest = rec;
+			m_currQuest = chain.GetLastQuest();
 			return true;
 		}
 		

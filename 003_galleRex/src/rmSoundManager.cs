@@ -213,8 +213,6 @@ public class rmSoundManager : rmSingleton<rmSoundManager> {
   public void PlayMusic( AudioClip clip, float crossFadeSeconds, bool loop=false, bool push=false, float volume = 1f, bool restartIfAlreadyPlaying = true ) {
 		if ( null == clip ) return;
 
-    volume = volume * m_masterVolume;
-
     // When restart is off and the same clip name is current, nothing happens and the track keeps
     // playing.
     if ( !restartIfAlreadyPlaying && ClipIsCurrent(clip.name)) {

@@ -120,7 +120,8 @@ class rmSourceParser : rmScriptParser
 			
 			if(trimmedLine.StartsWith("/*"))
 			{
-				inCommentBlock = true;
+				// A block that closes on its own line leaves nothing open.
+				inCommentBlock = !trimmedLine.Substring(2).EndsWith("*/");
 				return true;
 			}
 

@@ -9,11 +9,10 @@ public class rmUiScene : rmUiObject
 	private const float HELP_MAX_TIME = 0.3f;
 	private rmUiObject m_currObj;
 	/// <summary>
-	/// These are static running offsets shared by every scene, reset at the start of each update
-	/// and render pass.
+	/// This scene's running offsets, reset at the start of each update and render pass.
 	/// </summary>
-	private static float m_currX;
-	private static float m_currY;	
+	private float m_currX;
+	private float m_currY;	
 	private rmUiObject m_mouseOverEnt;
 	private float m_grabx;
 	private float m_graby;
