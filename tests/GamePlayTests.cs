@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 using static GameRun;
@@ -111,15 +112,16 @@ public class GamePlayTests
 	}
 
 	[Theory]
-	[InlineData("ARCADE", typeof(rmIxlaTecStateInLevel))]
-	[InlineData("UBERCOM 1101", typeof(rmIxlaTecStateLevelCountdown))]
-	public void PauseResumesOrQuitsToTheMenu(string mode, Type paused)
+	[InlineData("ARCADE", "EASY", typeof(rmIxlaTecStateInLevel))]
+	[InlineData("UBERCOM 1101", "NORMAL", typeof(rmIxlaTecStateLevelCountdown))]
+	public void PauseResumesOrQuitsToTheMenu(string mode, string difficulty, Type paused)
 	{
 		rmIxlaTecGame game = Boot();
 		Click(mode, 1);
-		Click("EASY", 1);
+		Click(difficulty, 1);
 		rmIxlaTecState state = State(game);
 		Assert.IsType(paused, state);
+		Assert.Equal(difficulty, rmIxlaTecGameStats.m_lastDifficultyx.ToString().ToUpper());
 		Key(KeyCode.Escape, 1);
 		Assert.IsType<rmIxlaTecStatePause>(State(game));
 		Assert.True(Shown("button Resume") && Shown("button Quit"));
@@ -129,6 +131,22 @@ public class GamePlayTests
 		Click("Quit");
 		Assert.IsType<rmIxlaTecStateMainMenu>(State(game));
 		Assert.Empty((Stack<rmIxlaTecState>)F(game, "m_stateStack"));
+	}
+
+	// Round 64 has none of the six bits the countdown speaks; it shows no digits and goes on.
+	[Fact]
+	public async Task CountdownOfRound64EndsInsteadOfHanging()
+	{
+		rmIxlaTecGame game = Boot();
+		string[] rows = File.ReadAllLines(Path.Combine(EngineLoop.ResourcesFolder, "LevelData.csv"));
+		string table = Path.Combine(Directory.CreateTempSubdirectory("levels").FullName, "Levels64.csv");
+		File.WriteAllLines(table, rows.Take(2).Concat(Enumerable.Repeat(rows[1], 63)));
+		rmIxlaTecDbase.Get().LoadLevelTable(table);
+		rmIxlaTecDbase.Get().SetLevel(63);
+		game.SetNextState(new rmIxlaTecStateLevelCountdown());
+		Task run = Task.Run(() => EngineLoop.RunFor(1));
+		Assert.Same(run, await Task.WhenAny(run, Task.Delay(20000)));
+		Assert.IsType<rmIxlaTecStateLevelCountdown>(State(game));
 	}
 
 	[Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 using static GameRun;
@@ -194,5 +195,82 @@ public class GameStoryTests : IDisposable
 		RunUntil<rmIxlaTecStateLevelCountdown>(seen);
 		Assert.Equal(after, rmIxlaTecGameStats.m_unlocks);
 		Assert.Equal(flyIn, seen.Exists(l => l.Contains("TRAINING UNLOCKED")));
+	}
+
+	// The second tap's Began goes unseen behind the first's Ended, so its Ended reads as a drag.
+	static Vector3 Drag(rmCubeMove cube, float x0, float y0, float x1, float y1)
+	{
+		EngineLoop.Tap(x0, y0);
+		EngineLoop.RunFrame();
+		EngineLoop.Tap(x1, y1);
+		EngineLoop.RunFor(3 * EngineLoop.FrameStep);
+		return cube.transform.up;
+	}
+
+	// The camera sits at the cube's depth, so a screen point is the drag's direction from the cube.
+	[Fact]
+	public void CubeTurnsWithASmallDragButNeverFlips()
+	{
+		EngineLoop.Reset();
+		new GameObject("cam").AddComponent<Camera>();
+		rmCubeMove cube = new GameObject("cube").AddComponent<rmCubeMove>();
+		try
+		{
+			Application.platform = RuntimePlatform.Android;
+			Vector3 up = Drag(cube, 0, -10, 1, -10);
+			Assert.True(up.y > 0.99f && up.x < -0.09f);
+			up = Drag(cube, 0, -10, 0, 10);
+			Assert.True(up.y > 0.99f);
+		}
+		finally
+		{
+			Application.platform = RuntimePlatform.LinuxPlayer;
+		}
+	}
+
+	// Filled points light on the next update; a texture gets each point's 2x2 block, point 0 at
+	// the right edge.
+	[Fact]
+	public void LedBoardShowsFilledPointsAndFitsThemInATexture()
+	{
+		m_game = Boot(m_prefs);
+		GameObject go = new GameObject("board");
+		go.AddComponent<ParticleSystem>();
+		rmUiLedDisplay board = go.AddComponent<rmUiLedDisplay>();
+		board.m_pixWidth = 4;
+		board.m_pixHeight = 2;
+		EngineLoop.RunFor(1);
+		board.Fill(0, 0, 2, Color.red);
+		EngineLoop.RunFor(0.1f);
+		Assert.True(((ParticleSystem.Particle[])F(board, "m_particles"))[1].color.r > 200);
+		board.m_useTexture = true;
+		Texture2D tex = new Texture2D(11, 5);
+		board.UpdateTexture(tex);
+		Assert.True(tex.GetPixel(10, 1).r > 0.8f);
+		Assert.Equal(Color.green, tex.GetPixel(0, 4));
+	}
+
+	[Fact]
+	public void TextTestDrawsOnTheRepaintAfterALayout()
+	{
+		EngineLoop.Reset();
+		rm3dTextTest text = new GameObject("text").AddComponent<rm3dTextTest>();
+		Event.current.type = (EventType)8; // Layout
+		typeof(rm3dTextTest).GetMethod("OnGUI", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(text, null);
+		EngineLoop.RunFrame();
+		Assert.Contains(EngineLoop.LastFrame(), l => l.StartsWith("label 110010"));
+	}
+
+	[Fact]
+	public void PixelGroupTakesItsTimeOnASecondMove()
+	{
+		EngineLoop.Reset();
+		rmPixeGroup group = new rmPixeGroup(Vector3.zero, new Vector3[1], new int[] { 0 });
+		group.MoveTo(new Vector3(10, 0, 0), 1);
+		GameRun.RunUntil(() => group.m_pos.x == 10, group.Update);
+		group.MoveTo(Vector3.zero, 1);
+		EngineLoop.RunFrame();
+		group.Update();
+		Assert.True(group.m_pos.x > 9);
 	}
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -37,6 +38,24 @@ public class HiScoreCreditTests : IClassFixture<RankServerFixture>, IDisposable
 		Click("HI SCORES");
 		RunUntil(() => Shown("label YOU RANK 1ST") && Shown("label Arcade"));
 		Assert.True(Shown("label " + rmUtil.GetTimeString((int)rmIxlaTecGameStats.m_secondsLasted) + " "));
+	}
+
+	// Six story rows: the table ends above the arcade table instead of running into it.
+	[Fact]
+	public void StoryTableStaysAboveTheArcadeTable()
+	{
+		rmIxlaTecGame game = Boot();
+		rmUiHiScores hi = new rmUiHiScores(game, false, null);
+		string row = "{\"rank\":1,\"gametype\":\"story\",\"hit\":5,\"acc\":50,\"diff\":0,\"score\":9}";
+		hi.RankingCallBack("{\"success\":\"true\",\"message\":\"RankList\",\"data\":{\"list\":[" + string.Join(",", Enumerable.Repeat(row, 6)) + "]}}");
+		hi.ArcadeRankingCallBack("{\"success\":\"true\",\"message\":\"RankList\",\"data\":{\"list\":[]}}");
+		float arcadeHeader = 0, storyEnd = 0;
+		for (rmUiObject o = hi.GetChild(); o != null; o = o.GetSibling())
+			if (o is rmRankScore)
+				storyEnd = Math.Max(storyEnd, o.GetPosY() + 150);
+			else if (o is rmUiPanel)
+				arcadeHeader = Math.Max(arcadeHeader, o.GetPosY());
+		Assert.True(storyEnd > 900 && storyEnd <= arcadeHeader);
 	}
 
 	[Fact]

@@ -36,7 +36,7 @@ public class rm3dTextTest : MonoBehaviour
     void OnGUI()
     {
         // The text is drawn into the render texture only once; it then persists in the texture.
-        if (!done)
+        if (!done && Event.current.type == EventType.Repaint)
         {
             done = true;
             // Preparing render texture for GUI rendering

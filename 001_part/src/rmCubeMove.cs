@@ -46,8 +46,9 @@ public class rmCubeMove : MonoBehaviour
             // turns relative to where it was grabbed rather than snapping.
             Vector3 r = GetWorldVec(v) - (-1f * m_upHandle);
             r.Normalize();
-            // Only drags with positive y turn the object, so it never flips upside down.
-            if (r.y > 0)
+            // Only drags that leave the up axis (r negated) with positive y turn the object, so it
+            // never flips upside down.
+            if (r.y < 0)
                 transform.up = r*-1;
         }
 

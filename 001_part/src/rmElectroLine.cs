@@ -36,9 +36,9 @@ public class rmElectroLine
             m_points[i] = new Vector3();
         }
 
-        // Point i sits at i/m_zigs of the way, so the last point stops one step short of
-        // m_hitPoint. With 4 points the steps are 0, 0.25, 0.5 and 0.75.
-        m_oneOverZigs = 1f / (float)m_zigs;
+        // Point i sits at i/(m_zigs-1) of the way, so the last point lands on m_hitPoint. With 4
+        // points the steps are 0, 1/3, 2/3 and 1.
+        m_oneOverZigs = 1f / (float)(m_zigs - 1);
 
         SetPos(startPoint, endPoint);
 

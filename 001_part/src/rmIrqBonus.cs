@@ -53,7 +53,7 @@ public class rmIrqBonus {
 			m_myModel.gameObject.transform.parent = parent;
 			m_myModel.gameObject.transform.localPosition = new Vector3( 0, 0, 0 );
 			m_myModel.gameObject.transform.localScale = new Vector3(1,1,1 );
-			m_myModel.gameObject.transform.rotation = new Quaternion( 0,0,0,0 );
+			m_myModel.gameObject.transform.rotation = Quaternion.identity;
 		}
 	}
 

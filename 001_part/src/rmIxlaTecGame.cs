@@ -1036,8 +1036,11 @@ public class rmIxlaTecGame : rmIxlaTecGameBase
 
 		Vector2 pos = rmUi.GetScreenCenter();
 
-		// Adds 6 per second, so a step is due about every 1/6 second.
-		m_rotAngleWork += 6.0f * Time.deltaTime;
+		// Adds 6 per second, so a step is due about every 1/6 second. OnGUI also runs for layout
+		// and input events, so only the repaint pass adds the frame's time.
+		if( Event.current.type == EventType.Repaint ) {
+			m_rotAngleWork += 6.0f * Time.deltaTime;
+		}
 
 		// Each step turns the wheel by a fixed 30 degrees, giving a ticking look instead of smooth
 		// spin.

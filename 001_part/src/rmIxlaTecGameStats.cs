@@ -132,8 +132,7 @@ public class rmIxlaTecGameStats
                     {
                         if (ser != null)
                         {
-                            Serialise(ser);
-                            ok = true;
+                            ok = Serialise(ser);
                         }
                     }
                 }
@@ -199,7 +198,7 @@ public class rmIxlaTecGameStats
         return str;
     }
 
-    static private void Serialise(System.IO.BinaryReader ser)
+    static private bool Serialise(System.IO.BinaryReader ser)
     {
         int serversion = ser.ReadInt32();
         string str = "v " + m_version + " sv" + serversion + "\n";
@@ -241,6 +240,7 @@ public class rmIxlaTecGameStats
             str += "mode  " + m_lastLevelMode + "\n";
         }
         UnityEngine.Debug.Log(str);
+        return m_version == serversion;
     }
 
     // Data

@@ -215,8 +215,8 @@ public class rmIxlaTecState
     }
 
     /// <summary>
-    /// Returns an ordinal such as 1ST, 2ND, 3RD or 12TH. Values 4 to 20 always take TH, which
-    /// covers 11, 12 and 13.
+    /// Returns an ordinal such as 1ST, 2ND, 3RD or 12TH. Values whose last two digits are 4 to 20
+    /// always take TH, which covers 11, 12 and 13 (and 111, 112 and 113).
     /// </summary>
     protected string GetRankString( int r)
     {
@@ -230,7 +230,7 @@ public class rmIxlaTecState
 
         string rank = r.ToString();
 
-        if ((r > 3) && (r < 21))
+        if ((r % 100 > 3) && (r % 100 < 21))
             rank += "TH";
         else if (rank.EndsWith("1"))
             rank += "ST";

@@ -146,6 +146,7 @@ public class rmIxlaTecStateLevelCompleted : rmIxlaTecState {
      case SubState.Wait:
        if (m_timer >= 0.5f) {
          m_mode = m_nextMode;
+         m_timer = 0;
        }
        break;
 

@@ -70,9 +70,9 @@ public class rmIxlaTecStateLevelCountdown : rmIxlaTecState
 
         int r;
         // Finds the highest set bit from 32 down. Round 6 (binary 110) starts at r = 4 and speaks
-        // "one, one, zero". A round above 63 loses its high bits, and round 0 never ends this
-        // loop.
-        for (r = 32; 0 == (levly & r); r >>= 1) ;
+        // "one, one, zero". A round above 63 loses its high bits, so a multiple of 64 shows no
+        // digits.
+        for (r = 32; r > 0 && 0 == (levly & r); r >>= 1) ;
         for (; r > 0; r >>= 1)
         {
             if (0 == (levly & r))

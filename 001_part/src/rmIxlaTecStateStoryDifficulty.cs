@@ -27,6 +27,7 @@ public class rmIxlaTecStateStoryDifficulty : rmIxlaTecState
         float ypos = 430;
         // Each AddButton returns the y for the next row, which stacks the buttons downwards.
         ypos = AddButton(ypos, STR_BUTTON_EASY, false, true, m_mainButtons);
+        ypos = AddButton(ypos, STR_BUTTON_NORMAL, true, true, m_mainButtons);
         ypos = AddButton(ypos, STR_BUTTON_HARD, true, true, m_mainButtons);
 
         m_mainButtons.SetParent(m_scene);

@@ -72,5 +72,6 @@ public class rmPixeGroup
         m_startPos = m_pos;
         m_destPos = pos;
         moveTime = time;    // Seconds
+        moveWorkTime = 0f;
     }
 }

@@ -212,6 +212,10 @@ public class rmUiHiScores : rmUiPanel
 	
 						foreach(var p in arr)
 						{
+							// A table shows the rows that fit in its part of the panel: the story table
+							// above the arcade table, the arcade table above RESET.
+							if(m_scoreY + 150 > (isArcade ? GetHeight() - 100 : m_arcadeYPos))
+								break;
 							ProcessPlayer(m_scoreY,isArcade,(Dictionary<string, object>)p);
 							m_scoreY += 160;
 						}

@@ -334,10 +334,12 @@ public partial class rmUiLedDisplay : MonoBehaviour
 		while(len>0 && start<m_gridPosition.Length)
 		{
 			m_gridColour[start]=pixel;
+			m_blitColour[start]=pixel;
 			m_gridAlpha[start] = 1.0f;
 			// A negative z makes UpdateGrid keep the point in the active table while z climbs back
 			// to 0.
 			m_gridPosition[start].z=-2f;
+			AddPixel(start);
 			start++;
 			len--;
 		}
@@ -358,10 +360,12 @@ public partial class rmUiLedDisplay : MonoBehaviour
 			else
 			{
 				m_gridColour[start]=pixel;
+				m_blitColour[start]=pixel;
 				m_gridAlpha[start] = pixel.a;
 			}
 
 			m_gridPosition[start].z=-2f;
+			AddPixel(start);
 
 			start++;
 			len--;
@@ -445,10 +449,10 @@ public partial class rmUiLedDisplay : MonoBehaviour
 					{
 						Color32 c=m_gridColour[row*m_pixWidth+col];
 						c.a=255;
-						tex.SetPixel(tex.width-x,y,c);
-						tex.SetPixel(tex.width-x,y+1,c);
-						tex.SetPixel(tex.width-x+1,y,c);
-						tex.SetPixel(tex.width-x+1,y+1,c);
+						tex.SetPixel(tex.width-x-2,y,c);
+						tex.SetPixel(tex.width-x-2,y+1,c);
+						tex.SetPixel(tex.width-x-1,y,c);
+						tex.SetPixel(tex.width-x-1,y+1,c);
 						x+=3;
 					}
 					x=0;y+=3;
