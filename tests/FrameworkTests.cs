@@ -129,6 +129,10 @@ public class FrameworkTests
 		sm.PopMusic(b, 0.3f);
 		EngineLoop.RunFor(1);
 		Assert.Equal(0.5f, System.Array.Find(music, m => m.name == "a").GetVolume(), 3);
+		rmSoundObj s = rmObj.New<rmSoundObj>();
+		s.SetVolume(0.2f);
+		s.Init(a, 0.7f);
+		Assert.Equal(0.7f, s.GetVolume(), 3);
 	}
 
 	[Fact]
@@ -145,6 +149,20 @@ public class FrameworkTests
 		EngineLoop.RunFrame();
 		Assert.Equal(new[] { "in FwState", "out FwState", "in FwState2", "out FwState2", "in FwState" }, FwState.s_log);
 		Assert.Empty(Object.FindObjectsOfType(typeof(FwState2)));
+	}
+
+	[Fact]
+	public void StateInAndOutOfFocusBeforeTheNextFrameHearsNoEvents()
+	{
+		Boot();
+		new GameObject("Game").AddComponent<FwGame>();
+		EngineLoop.RunFrame();
+		FwState s = new GameObject("s").AddComponent<FwState>();
+		s.OnInFocus();
+		s.OnOutFocus();
+		rmSingleton<rmEventManager>.Get().CreateEvent(new rmEventQuestStory("Hi.", 0));
+		EngineLoop.RunFrame();
+		Assert.Equal(new[] { "in s", "out s" }, FwState.s_log);
 	}
 
 	[Fact]
@@ -258,6 +276,19 @@ public class FrameworkTests
 		Assert.False(go);
 	}
 
+	[Fact]
+	public void LevelLoaderLoadsWhenItsFramesSumToExactlyTheMinimumTime()
+	{
+		Boot();
+		rmLevelLoader loader = new GameObject("loader").AddComponent<rmLevelLoader>();
+		loader.LoadLevel("Level1", null, 10, null, null);
+		float step = EngineLoop.FrameStep;
+		EngineLoop.FrameStep = 0.25f;
+		EngineLoop.RunFor(3.5f);
+		EngineLoop.FrameStep = step;
+		Assert.Null(loader.m_strLevelToLoad);
+	}
+
 	[Theory]
 	[InlineData(true, false, "1,2,3,0,1")]
 	[InlineData(false, false, "1,2,3,3,3")]
@@ -294,6 +325,34 @@ public class FrameworkTests
 		foreach (rmSprite3d g in glyphs)
 			seen += g.transform.localPosition.x.ToString("F1") + ":" + g.GetCurrentAnimFrameNumber() + ":" + g.enabled + " ";
 		Assert.Equal("0.0:0:True 8.4:1:True 16.8:0:False 25.2:3:True ", seen);
+	}
+
+	static string Glyphs()
+	{
+		string seen = "";
+		foreach (rmSprite3d g in (rmSprite3d[])Object.FindObjectsOfType(typeof(rmSprite3d)))
+			seen += g.transform.position.x.ToString("F1") + "," + g.transform.position.y.ToString("F1") + ":" + g.transform.eulerAngles.z.ToString("F0") + " ";
+		return seen;
+	}
+
+	[Theory]
+	[InlineData("!", "!", 90, "-7.1,7.1:315 ")]
+	[InlineData("!\"", "$!", 360, "10.0,0.0:90 -10.0,0.0:270 ")]
+	public void Text3dBurstsRoundItsRadiusAgainAndAgain(string text, string again, float arc, string glyphs)
+	{
+		Boot();
+		GameObject go = new GameObject("text");
+		go.SetActive(false);
+		rmText3d t = go.AddComponent<rmText3d>();
+		t.m_fontName = "Anim";
+		t.m_radius = 10;
+		t.m_arc = arc;
+		t.m_text = text;
+		go.SetActive(true);
+		EngineLoop.RunFrame();
+		Assert.Equal(glyphs, Glyphs());
+		t.SetText(again);
+		Assert.Equal(glyphs, Glyphs());
 	}
 
 	[Fact]

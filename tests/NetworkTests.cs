@@ -92,8 +92,13 @@ public class NetworkTests
 			Assert.True(Until(() => client.m_handler.m_got.Count > 0, null, server, client));
 			Assert.Equal("back", client.m_handler.m_got[0]);
 
+			// A message queued just after a flush still goes out when the client shuts down.
+			Thread.Sleep(250);
+			client.Pump();
+			client.SendMessage(new Msg { m_text = "bye" });
 			client.ShutDown();
 			Assert.Equal(0, client.GetNumConnections());
+			Assert.True(Until(() => server.m_handler.m_got.Contains("bye"), null, server));
 			Assert.True(Until(() => server.GetNumConnections() == 0, () => server.SendMessage(new Msg { m_text = "ping" }), server));
 		}
 		finally

@@ -168,4 +168,22 @@ public class QuestTests
 		Assert.Null(rmQuestManager.Get().LoadQuestScript("bad"));
 		Assert.False(rmQuestManager.Get().IsActive());
 	}
+
+	[Fact]
+	public void StoryPanelShowsItsTextAfterACutSceneAndPagesPastTrailingWhiteSpace()
+	{
+		Boot();
+		string lines = string.Concat(System.Linq.Enumerable.Repeat("Line\n", 24));	// the 24th newline fills the panel
+		rmEventManager.Get().CreateEvent(new rmEventQuestStory(lines + "  ", rmStoryManager.CharacterId.None));
+		EngineLoop.RunFor(1.5f);
+		rmStoryPanel.m_cutSceneOn = true;
+		EngineLoop.RunFor(0.2f);
+		rmStoryPanel.m_cutSceneOn = false;
+		EngineLoop.RunFor(0.2f);
+		rmStoryTextRect2d text = (rmStoryTextRect2d)UnityEngine.Object.FindObjectsOfType(typeof(rmStoryTextRect2d))[0];
+		Assert.True(text.TestFlag(rmSprite2d.VISIBLE_FLAG));
+		for (int i = 0; i < 4; i++)
+			Page();
+		Assert.Single(QuestRecorder.s_seen.FindAll(x => x.StartsWith("OnRead")));
+	}
 }

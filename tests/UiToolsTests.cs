@@ -115,11 +115,16 @@ public class UiToolsTests : IDisposable
 		rmUiSlidingPanel panel = new rmUiSlidingPanel(50, 50, Color.blue, 200, rmUiSlidingPanel.SlideDirection.Horizontal);
 		panel.SetHomePosition(new Vector2(100, 100));
 		panel.SetArrivedDelegate(p => arrived++);
-		panel.SetParent(Scene());
-		Tap(110, 110);
+		// Placed in a holder 50 down, so world and local positions differ.
+		rmUiObject holder = new rmUiObject();
+		holder.SetPosition(0, 50);
+		holder.SetParent(Scene());
+		panel.SetParent(holder);
+		Tap(110, 160);
 		EngineLoop.RunFor(1);
 		Assert.Equal(300, panel.GetPosX());
-		Tap(310, 110);
+		Assert.True(panel.IsExtent());
+		Tap(310, 160);
 		EngineLoop.RunFor(1);
 		Assert.True(panel.IsHome());
 		Assert.Equal(2, arrived);
@@ -206,6 +211,8 @@ public class UiToolsTests : IDisposable
 		foreach (rmUiObject k in kids)
 			k.SetParent(node);
 		bound.SetParent(node, true);
+		// Moved to the front, it stays bound.
+		bound.SetToFirstChild();
 		node.DeleteMe();
 		if (render)
 			scene.Render();
@@ -215,6 +222,7 @@ public class UiToolsTests : IDisposable
 		Assert.Same(kids[1], kids[0].GetSibling());
 		Assert.Same(kids[2], kids[1].GetSibling());
 		Assert.Null(kids[2].GetSibling());
+		Assert.All(kids, k => Assert.Equal(2, k.GetDepth()));
 		Assert.True(bound.IsDeleteMe());
 	}
 
@@ -245,7 +253,10 @@ public class UiToolsTests : IDisposable
 		EngineLoop.RunFor(1);
 		Assert.False(fx.Isfading());
 		Assert.DoesNotContain(EngineLoop.LastFrame(), l => l.StartsWith("texture fade"));
-		rmObj.New<rmScreenPanel>().Init(0, 640, 640, 50, 0.5f);
+		// A clear panel faded up to half.
+		rmScreenPanel panel = rmObj.New<rmScreenPanel>();
+		panel.Init(0, 640, 640, 50, 0);
+		panel.FadeUp(0.5f, 0.5f);
 		fx.FadeDown(0.5f);
 		EngineLoop.RunFor(1);
 		Assert.True(Drawn("texture fade @0,0,640,960"));
@@ -281,12 +292,12 @@ public class UiToolsTests : IDisposable
 	{
 		string src = Folder("src", "notes.txt"), dst = Folder("dst");
 		File.WriteAllLines(src + "rmA.cs", new[] {
-			"// note", "/*", " block", "*/", "/* one-line note */", "class A", "{", "", "\tDebug.Log(\"x\");",
+			"// note", "/*", " block", "*/", "/* one-line note */", "class A", "{", "/* c */ int c;", "", "\tDebug.Log(\"x\");",
 			"\trmUtil.Assert(true);", "\tint a; // tail", "\tint /* in */b;", "}" });
 		Run("rmFileTrimmer", src, dst, Tool("rmSourceParser"));
 		string[] lines = File.ReadAllLines(dst + "rmA.cs");
 		Assert.Equal("// rmA.cs", lines[1]);
-		Assert.Equal(new[] { "class A", "{", "\tint a; ", "\tint b;", "}" }, lines.Skip(12));
+		Assert.Equal(new[] { "class A", "{", " int c;", "\tint a; ", "\tint b;", "}" }, lines.Skip(12));
 		Assert.Equal("notes.txt", File.ReadAllText(dst + "notes.txt"));
 	}
 

@@ -110,7 +110,10 @@ public class rmTextRect2d : rmText2d
 			{
 				++m_startChar;
 				if (m_startChar >= m_strChars.Length)
-					break;		// this is topsy turvey, so we'll just go back to the beginning
+				{
+					m_lastBlittedChar = m_strChars.Length - 1;	// only white space was left, so the text is all shown
+					break;
+				}
 				c = m_strChars[m_startChar];
 			}
 			ResetTimer();
@@ -148,9 +151,8 @@ public class rmTextRect2d : rmText2d
 				width += anim_frame.m_width + m_xspace;
 			}
 		}
-		// Only the full word path is scaled; the early return on trailing white space returns a
-		// zero width.
-		return width * m_scale;
+		// Unscaled, as x and wrapx are in BlitText; trailing white space gives a zero width.
+		return width;
 	}
 
 	public override void BlitText()
@@ -486,6 +488,8 @@ public class rmStoryPanel : rmSprite2d
 				}
 			}
 		}
+		else
+			m_speakerIcon = null;	// no speaker, no icon
 	}
 
 	// ---------------------------
@@ -504,6 +508,8 @@ public class rmStoryPanel : rmSprite2d
 			m_textRenderer.ClearFlag(VISIBLE_FLAG);	// hide text when doing cut scene
 			m_waitTimer = 0.5f;
 		}
+		else if (TestFlag(VISIBLE_FLAG))
+			m_textRenderer.SetFlag(VISIBLE_FLAG);	// the text shows again with the panel once the cut scene ends
 
 		// don't start till i say so
 		if (m_waitTimer > 0.0f)

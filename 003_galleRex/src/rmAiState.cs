@@ -120,8 +120,8 @@ public class rmAiState
 	}
 
 	/// <summary>
-	/// Tries up to 8 directions around the player. Each miss turns the offset by count*45 degrees,
-	/// so the steps grow (0, 45, 90, ...). Returns desiredPos unchanged if no terrain is found
+	/// Tries up to 8 directions around the player. Each miss turns the offset a further 45 degrees,
+	/// so all 8 directions are tried once. Returns desiredPos unchanged if no terrain is found
 	/// within 3 units below.
 	/// </summary>
 	public Vector3 FindSafePopUpPlace( Vector3 playerPos, Vector3 desiredPos )
@@ -144,7 +144,7 @@ public class rmAiState
 			}
 			else
 			{
-				Quaternion rot = Quaternion.AngleAxis( count * 45, Vector3.up );
+				Quaternion rot = Quaternion.AngleAxis( 45, Vector3.up );
 				delta = rot * delta;
 			}
 		}

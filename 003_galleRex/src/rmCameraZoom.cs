@@ -212,8 +212,8 @@ public class rmCameraZoom : MonoBehaviour
 				if (t.phase == TouchPhase.Moved)
 				{
 					Vector2 v = Input.GetTouch(0).deltaPosition;
-					yAxisRotation += v.x * -m_optTouchYSensitivity;
-					xAxisRotation += v.y * -m_optTouchXSensitivity;
+					yAxisRotation += v.x * -m_optTouchXSensitivity;
+					xAxisRotation += v.y * -m_optTouchYSensitivity;
 				}
 			}
 	
@@ -222,7 +222,7 @@ public class rmCameraZoom : MonoBehaviour
 			if ( Mathf.Abs(xAxisRotation) > optMoveThreshold )
 			{
 				m_wowRotateX -= xAxisRotation;																
-				m_wowRotateX = Mathf.Clamp(m_wowRotateX, -m_cameraXArcDegrees, m_cameraXArcDegrees);
+				m_wowRotateX = Mathf.Clamp(m_wowRotateX, m_baseXRotation-m_cameraXArcDegrees, m_baseXRotation+m_cameraXArcDegrees);
 			}
 			
 			if ( Mathf.Abs(yAxisRotation) > optMoveThreshold )

@@ -154,11 +154,10 @@ public class rmCommPing : rmEventListener
 		{
 			if (textReader.NodeType == XmlNodeType.Element)
 			{
-				// A self-closing element is pushed here but gives no EndElement, so it stays on
-				// the stack and later text can still count it as a parent.
+				// A self-closing element gives no EndElement, so it is not pushed as a parent.
 				strLastElementName = textReader.Name;
 				
-				if (null != strLastElementName)
+				if (null != strLastElementName && !textReader.IsEmptyElement)
 				{
 					parentList.Add(strLastElementName);						
 				}

@@ -41,7 +41,15 @@ public class rmCommReqGet : rmCommReq
 	// is empty on failure.
 	public override void DoAction()
 	{
-		DoRequest((System.Net.HttpWebRequest)System.Net.WebRequest.Create(m_strUrl));
+		try
+		{
+			DoRequest((System.Net.HttpWebRequest)System.Net.WebRequest.Create(m_strUrl));
+		}
+		catch(Exception)
+		{
+			// A malformed URL makes no request.
+			m_result = string.Empty;
+		}
 		SetDone(true);
 	}
 

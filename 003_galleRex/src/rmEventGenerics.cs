@@ -132,9 +132,9 @@ public class rmObj : MonoBehaviour
         {
             // Assume it's a subclass of rmObj, but doesn't actually have to be.
             GameObject go = new GameObject();
-            // The named type must derive from rmObj for the cast below to succeed.
+            // A named type that does not derive from rmObj takes the else branch below.
             Component c = go.AddComponent(objectName);
-            if (null != c)
+            if (c is rmObj)
             {
                 c.gameObject.name = objectName;
                 theObject = (rmObj)c;

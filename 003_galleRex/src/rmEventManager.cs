@@ -50,7 +50,8 @@ public class rmEventManager : rmSingleton<rmEventManager>
     public void DeRegisterListener(rmEventListener listener)
     {
         // Removal is deferred, so deregistering during ProcessEvent does not change m_listeners
-        // while DispatchEvents is iterating it.
+        // while DispatchEvents is iterating it. A registration still pending is dropped.
+        m_newListeners.Remove(listener);
         m_delListeners.Add(listener);
     }
     
@@ -117,8 +118,8 @@ public class rmEventManager : rmSingleton<rmEventManager>
     /// </summary>
     public void Update()
     {
-      // Removals run before additions, so a listener both added and removed since the last Update
-      // still ends up registered.
+      // Removals run before additions, so a listener removed and then added again since the last
+      // Update stays registered.
       ProcessDelListeners();
 
       ProcessNewListeners();
@@ -138,13 +139,12 @@ public class rmEventManager : rmSingleton<rmEventManager>
       
       list = new List<rmEventListener>(m_listeners.Count);
 
-      // Pending removals are applied first, so the returned copy leaves out deregistered
-      // listeners.
-      ProcessDelListeners();
-
+      // The copy leaves out listeners pending removal; m_listeners itself is not changed, as this
+      // may be called from ProcessEvent while DispatchEvents is iterating it.
       foreach( rmEventListener l in m_listeners )
       {
-        list.Add(l);
+        if(!m_delListeners.Contains(l))
+          list.Add(l);
       }
       return list;
     }

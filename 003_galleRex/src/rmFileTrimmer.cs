@@ -72,13 +72,13 @@ class rmFileTrimmer
 				outFile.Close();
 			}
 		}
+		else
+			return;
 		
 		// copy the creation and modified meta-data to the destination file
 		{
 			DateTime fileWriteTime;
-			fileWriteTime = System.IO.File.GetLastWriteTime(pathName);
-			// The destination creation time is set to the source's last write time, not its
-			// creation time.
+			fileWriteTime = System.IO.File.GetCreationTime(pathName);
 			System.IO.File.SetCreationTime(m_dstDir + fileName, fileWriteTime);
 
 			fileWriteTime = System.IO.File.GetLastWriteTime(pathName);

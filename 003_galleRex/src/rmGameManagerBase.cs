@@ -273,7 +273,9 @@ public class rmGameManagerBase: MonoBehaviour {
 	{
 		if (m_initialised)
 		{
-			Destroy( m_debugConsole );
+			// The console's own GameObject goes too; it may already be gone when the scene unloads.
+			if (m_debugConsole)
+				Destroy( m_debugConsole.gameObject );
 			m_debugConsole = null;
 
 			ShutdownSystems();

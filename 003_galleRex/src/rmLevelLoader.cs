@@ -133,7 +133,7 @@ public class rmLevelLoader : MonoBehaviour
 				m_alpha += ( 1.0f / 3.0f ) * Time.deltaTime;
 				m_alpha = Mathf.Min( m_alpha, 1.0f  );			
 				
-				if( m_minTime < 0.0f )
+				if( m_minTime <= 0.0f )
 				{
 					// Loading starts only after the minimum display time has elapsed and the
 					// screen is fully faded in.

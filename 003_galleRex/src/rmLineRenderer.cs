@@ -96,10 +96,10 @@ public class rmLineRenderer : rmSingleton<rmLineRenderer>
         {
             rmLine root = list.m_root;
             rmLine it = root.m_next;
+            // SetPass is called before GL.Begin, so the lines use this list's material.
+            list.m_material.SetPass(0);
             GL.PushMatrix();
             GL.Begin( GL.LINES );
-            // SetPass is called after GL.Begin.
-            list.m_material.SetPass(0);
             GL.Color( list.m_color );
             // Walks the circular list until it comes back to its head node, which holds no line.
             for (; it != root; it = it.m_next)

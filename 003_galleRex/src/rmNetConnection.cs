@@ -64,7 +64,8 @@ public class rmNetConnection
 
     public virtual void DisConnect()
     {
-        // Queued messages go out only if the send interval has passed; otherwise they stay queued.
+        // The send interval is waived so queued messages go out before the socket closes.
+        m_lastSendTime = System.DateTime.MinValue;
         SendAllOutGoingMessages();
         if (m_socket != null)
             m_socket.Close();
@@ -164,12 +165,12 @@ public class rmNetConnection
     //replaced OldCreate because it didnt conenct to udp
     protected void CreateAndConnectSocket()
     {
+        Socket t_socket =null;
         try
         {
             // Parse accepts only a numeric address, so no DNS lookup happens here.
             IPAddress address = IPAddress.Parse(m_strHostAddress);
             IPEndPoint ep = new IPEndPoint(address, m_port);
-            Socket t_socket =null;
             
             if (m_protocol == rmProtocol.Tcp)
             {
@@ -194,7 +195,7 @@ public class rmNetConnection
             t_socket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.KeepAlive, Convert.ToInt32(true));
             
             // For UDP, Connect only fixes the default remote endpoint. m_socket is replaced only
-            // on success, and any exception zeroes m_lastTime.
+            // on success, and any exception zeroes m_lastTime and closes the new socket.
             t_socket.Connect(ep);
             if (t_socket.Connected)
             {
@@ -203,12 +204,15 @@ public class rmNetConnection
         }
         catch (Exception)
         {
+            if (t_socket != null)
+                t_socket.Close();
             m_lastTime = 0;
         }
     }
 
     protected void CreateAndConnectSocketOld()
     {
+        Socket t_socket = null;
         try
         {
             IPHostEntry IPHost = null;
@@ -217,7 +221,7 @@ public class rmNetConnection
             foreach (IPAddress address in IPHost.AddressList)
             {
                 IPEndPoint ep = new IPEndPoint(address, m_port);
-                Socket t_socket = null;
+                t_socket = null;
                 if(m_protocol == rmProtocol.Tcp)
                 {
                     t_socket = new Socket(ep.AddressFamily, SocketType.Stream,ProtocolType.Tcp);
@@ -242,6 +246,8 @@ public class rmNetConnection
         }
         catch (Exception)
         {
+            if (t_socket != null)
+                t_socket.Close();
             m_lastTime = 0;
         }
     }

@@ -41,7 +41,7 @@ public class rmNetConnectionUdp : rmNetConnection {
   }
 
   public override void DisConnect() {
-    // Queued messages are flushed before the base disconnect and before the socket closes.
+    // Queued messages are flushed, in the base disconnect at the latest, before the socket closes.
     SendAllOutGoingMessages();
 
     base.DisConnect();
@@ -70,12 +70,11 @@ public class rmNetConnectionUdp : rmNetConnection {
     try {
       byte[] rcv = m_sendClient.EndReceive(objResult, ref sender);
       string srcAddress = sender.Address.ToString();
-      // The next receive is armed only after a non-empty datagram. An empty one ends the receive
-      // loop.
+      // An empty datagram is not queued, but the next receive is armed after every datagram.
       if (rcv.Length > 0) {
         ProcessIncomingPacket( rcv, rcv.Length, srcAddress );
-        BeginAsyncReceive();
       }
+      BeginAsyncReceive();
     } catch (Exception ) {
       m_lastTime = 0;
     }
@@ -87,7 +86,11 @@ public class rmNetConnectionUdp : rmNetConnection {
   public override void StartSending() {
     try {
       StartSession();
-    } catch (Exception ) {}
+    } catch (Exception ) {
+      // A failed bind or an unparsable host flags the link as dead and closes the half-made client.
+      m_lastTime = 0;
+      ShutdownConnection();
+    }
   }
 
   //------------------------------------------
@@ -101,14 +104,12 @@ public class rmNetConnectionUdp : rmNetConnection {
   // Write Bytes to the network
   //------------------------------------------
   protected override void WriteBytes(byte[] buff, int size) {
-    // The host string is parsed on every write. An unparsable address throws here, outside the try
-    // block.
-    IPEndPoint sendEp = new IPEndPoint(IPAddress.Parse( m_strHostAddress ), m_port);
-
     if ( buff != null && size > 0 && null != m_sendClient) {
       int sent = 0;
 
       try {
+        // The host string is parsed on every write; an unparsable address counts as a failed send.
+        IPEndPoint sendEp = new IPEndPoint(IPAddress.Parse( m_strHostAddress ), m_port);
         sent = m_sendClient.Send( buff, size, sendEp);
         m_lastTime = rmUtil.GetTimeMillis();
       } catch (Exception ) {}

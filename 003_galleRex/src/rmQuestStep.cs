@@ -33,6 +33,7 @@ public class rmQuestStep:rmEventListener
 
     bool m_done;
     bool m_waitingForTextRead;
+    bool m_startTextRead;
 
     public override void Awake()
     {
@@ -257,10 +258,11 @@ public class rmQuestStep:rmEventListener
             {
                  if (event_quest.GetAction().Equals("OnRead"))
                 {
-                    // The start text is checked first, so if the start and end text are equal, the
-                    // start branch wins.
-                    if (m_strStartText.Equals(event_quest.GetObjParam()))
+                    // The start text matches only once, so if the start and end text are equal, the
+                    // second read is the end text.
+                    if (!m_startTextRead && m_strStartText.Equals(event_quest.GetObjParam()))
                     {
+                        m_startTextRead = true;
                         m_waitingForTextRead = false;
                         if (!HasAction())
                         {

@@ -162,10 +162,9 @@ public class rmResourceManager
 				UnityEngine.Object pObj = Resources.Load(GetFullPath(m_prefabPath + strObjName));
 				if (null != pObj)
 				{
-					// The loaded prefab is instantiated once to act as the cached template, which
-					// means that template copy also exists in the scene; the returned object is a
-					// second copy.
-					GameObject prefab = (GameObject)GameObject.Instantiate(pObj);
+					// The loaded prefab itself is cached as the template, so only the returned copy
+					// exists in the scene.
+					GameObject prefab = (GameObject)pObj;
 					if (null != prefab)
 					{
 						CachePrefab(prefab);

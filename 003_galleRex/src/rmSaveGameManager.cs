@@ -98,11 +98,8 @@ class rmSaveGameManager : rmSingleton<rmSaveGameManager>
         if (!String.IsNullOrEmpty(strMime))
         {
             byte[] sData = rmUtil.Mime64Decode(strMime);
-            // The decoded array becomes the save buffer, so later saves write into an array of the
-            // decoded length.
-            m_saveBuffer = sData;
-
-            bRes = LoadGameData(m_saveBuffer);
+            // The decoded array is only read; the save buffer keeps its full length for later saves.
+            bRes = LoadGameData(sData);
         }
         return (bRes);
     }

@@ -39,11 +39,11 @@ public class rmScreenEffectFade : rmScreenEffect
 		else
 		{
 			// Starts the lerp part way through, so a fade begun mid-way continues from the current
-			// level; for example at alpha 0.25 it starts at 0.75 with a rate over seconds times
-			// 0.25.
-			m_fadeTime = 1.0f -  m_currAlpha;
-			// When current alpha is 0, m_fadeTime is 1, so the rate length becomes 0 and the step
-			// per second becomes infinite, which jumps to the end.
+			// level; for example at alpha 0.25 toward 0 it starts at 0.75 with a rate over seconds
+			// times 0.25.
+			m_fadeTime = (1.0f -  m_currAlpha) / (1.0f - m_destAlpha);
+			// When the current alpha is already past the destination, m_fadeTime is over 1, which
+			// jumps to the end.
 			SetFadeRate(seconds*(1.0f - m_fadeTime));// 1 or 2 whatever we feel like
 		}
 		
@@ -77,7 +77,7 @@ public class rmScreenEffectFade : rmScreenEffect
 			m_currAlpha = m_destAlpha;
 		else
 		{
-			m_fadeTime = m_currAlpha;
+			m_fadeTime = m_currAlpha / m_destAlpha;
 			SetFadeRate(seconds*(1.0f - m_fadeTime));// 1 or 2 whatever we feel like
 		}
 		

@@ -96,6 +96,7 @@ public class rmSoundObj : rmObj
 		if(null != m_audioSource)
 			{
 			m_audioSource.clip = clip;
+			SetVolume(vol);
 
 			// Init always turns looping off.
 			m_audioSource.loop = false;
@@ -284,11 +285,13 @@ public class rmSoundObj : rmObj
 			}
 		}
 
+#if UNITY_EDITOR
 		        	// Force Halt..
 		if(Input.GetKeyUp(KeyCode.X))
 		{
 			m_audioSource.Stop();
 		}
+#endif
 	} 
 
 	// from monobehavior

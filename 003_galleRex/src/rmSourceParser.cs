@@ -67,9 +67,10 @@ class rmSourceParser : rmScriptParser
 		{
 			int braceIdx = inLine.IndexOf("{", startIdx);
 
-			if (braceIdx != -1)
+			while (braceIdx != -1)
 			{
 				newDepth++;
+				braceIdx = inLine.IndexOf("{", braceIdx + 1);
 			}
 		}
 
@@ -84,9 +85,10 @@ class rmSourceParser : rmScriptParser
 		{
 			int braceIdx = inLine.IndexOf("}", startIdx);
 
-			if (braceIdx != -1)
+			while (braceIdx != -1)
 			{
 				newDepth--;
+				braceIdx = inLine.IndexOf("}", braceIdx + 1);
 			}
 		}
 
@@ -120,9 +122,11 @@ class rmSourceParser : rmScriptParser
 			
 			if(trimmedLine.StartsWith("/*"))
 			{
-				// A block that closes on its own line leaves nothing open.
-				inCommentBlock = !trimmedLine.Substring(2).EndsWith("*/");
-				return true;
+				// A block that closes on its own line leaves nothing open, and what follows it there
+				// is parsed as a line of its own.
+				int commentEndIdx = trimmedLine.IndexOf("*/", 2);
+				inCommentBlock = commentEndIdx < 0;
+				return inCommentBlock || ProcessLine(trimmedLine.Substring(commentEndIdx + 2));
 			}
 
 			// Matches any line that starts with Debug, so a multi-line Debug call leaves its
@@ -144,8 +148,7 @@ class rmSourceParser : rmScriptParser
 			inLine = CheckEmbeddedComment(inLine);
 			// Count braces
 			int oldDepth = m_depth;
-			// Each line changes the depth by at most one per brace kind, whatever the number of
-			// braces on it.
+			// Every brace on the line counts.
 			m_depth = GetStartBraceDepth(trimmedLine, 0, m_depth);
 			m_depth = GetEndBraceDepth(trimmedLine, 0, m_depth);
 

@@ -9,7 +9,7 @@ using System.Text;
 public class rmTableRecord {
   public enum RecCommands {
     None        =  0,
-    Update      =  0, // add or update
+    Update      =  1, // add or update
     Delete      =  2, // debue mark for delete
   }
 

@@ -99,11 +99,9 @@ public class rmTestClass : rmEventListener
       }
     }
 
-    // Play is offered only while no request is in flight. This recalculation overwrites the
-    // m_loadLevel values that ProcessEvent sets.
-    m_loadLevel = (null == m_comm);
-
-    if(m_loadLevel)
+    // Play is offered only after ProcessEvent has seen a successful login, and while no request is
+    // in flight.
+    if(m_loadLevel && null == m_comm)
     {
       if(GUI.Button(new Rect(BUTTON_PLAY_XPOS, BUTTON_PLAY_YPOS, BUTTON_WIDTH, BUTTON_HEIGHT), "Play"))
       {

@@ -71,8 +71,8 @@ public class rmText3d : rmObj
 			
 			SetSpriteFramesFromText(m_text);
 			
-			// Burst only rotates each sprite further, so calling SetText again with a radius
-			// stacks more rotation onto sprites that were reused.
+			// Burst turns each sprite back to its created facing before rotating it, so calling
+			// SetText again with a radius does not stack rotation onto reused sprites.
 			if (m_radius > 0)
 				Burst(m_radius, m_arc, true);			
 		}
@@ -89,9 +89,9 @@ public class rmText3d : rmObj
 	{		
 		int count = m_charList.Count;
 		
-		// With one character count-1 is 0 and the step is infinite or NaN; two or more characters
-		// spread from 0 to the full span.
-		float stepDegrees = spanInDegrees/(count-1);
+		// A full circle splits into count steps, so the last glyph does not land on the first; an
+		// arc spreads two or more characters from 0 to the full span, and one sits at its start.
+		float stepDegrees = spanInDegrees/((360.0 != spanInDegrees) ? Mathf.Max(count-1, 1) : count);
 		for (int i=0;i<count;++i)
 		{
 			float d = stepDegrees*i;
@@ -117,6 +117,8 @@ public class rmText3d : rmObj
 			{
 				spr.transform.position = transform.position;
 				spr.transform.position += v.normalized*radius;
+				// Back to the facing it was created with, so the turn below replaces any earlier one.
+				spr.transform.rotation = Quaternion.Euler(0, 180, 0);
 				
 				if (burstVertical)
 				{

@@ -22,8 +22,6 @@ public class rmUiButton : rmUiSlidingSurface
 
     public override void OnDestroy()    //can not depend on the other modules OnDestroy being called first !!!   
     {
-        // Clearing the static master sound affects every button created after this.
-        m_sfxMasterClick = null;
         m_sfxClick = null;
         base.OnDestroy();       //will call base classes even if the 'other' classes are not explicitly 'destroyed'
     }

@@ -25,13 +25,14 @@ public class rmUiButtonStyle : rmUiButton
     public override void Render()
     {                                                             
         GUI.color = m_color;
-        // The GUI tint set here is not reset to white afterwards.
+        // The GUI tint set here is reset to white afterwards.
         if (true == rmUi.DrawStyledButton(m_worldPos.x, m_worldPos.y, m_style, false, false) && null != m_onClickCallback)  //! false here
         {
             if (null != m_sfxClick)
                 rmSingleton<rmSoundManager>.Get().Play(m_sfxClick, false, 1.0f);
             m_onClickCallback(this);
         }
+        GUI.color = Color.white;
     }
 
     Texture2D GetTexture(GUIStyle style)

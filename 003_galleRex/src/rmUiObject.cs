@@ -34,7 +34,7 @@ public class rmUiObject
 
     /// <summary>
     /// Set only by SetParent(parent, true) with a non-null parent, and cleared whenever the node is
-    /// detached.
+    /// detached, unless it is only moved within its parent's children.
     /// </summary>
     private bool  m_boundToParent;
 
@@ -396,7 +396,8 @@ public class rmUiObject
         if (null != node)
         {
             // The node is first unlinked from wherever it was, so it never sits in two sibling
-            // chains at once.
+            // chains at once; a child of this node keeps its bind.
+            bool bound = node.m_parent == this && node.IsBoundToParent();
             node.DetachNodeHierarchy();
             if (null != m_child)            
             {
@@ -405,6 +406,8 @@ public class rmUiObject
                 node.m_sibling = m_child;
             }
             node.m_parent= this;        
+            node.m_boundToParent = bound;
+            node.SetDepth(GetDepth() + 1);
             m_child = node;
         }
     }
@@ -424,7 +427,10 @@ public class rmUiObject
     {
         if (null != node)
         {
+            bool bound = node.m_parent == this && node.IsBoundToParent();
             node.DetachNodeHierarchy();
+            node.m_boundToParent = bound;
+            node.SetDepth(GetDepth() + 1);
             if (null == m_child)            
             {
                 m_child = node;
@@ -483,26 +489,25 @@ public class rmUiObject
             m_child = addMe;
         }
 
-        // addMe may bring its own chain of siblings; all of them are re-parented to this node.
+        // addMe may bring its own chain of siblings; all of them are re-parented to this node,
+        // one level deeper than it.
         while (null !=  addMe)       
         {
             if (addMe.m_parent !=  this)   
                 addMe.m_parent =  this;
+            addMe.SetDepth(GetDepth() + 1);
             addMe = addMe.m_sibling;
         }
 
-        // Only the first child's depth is set, to one more than this node's depth; later children
-        // keep the depth they already had.
-        GetChild().SetDepth(GetDepth() + 1);    
         return true;
     }
 
     public bool SetParent( rmUiObject newParent, bool bind )
     {
-        SetParent( newParent );
-        if (bind && newParent != null)
+        bool added = SetParent( newParent );
+        if (added && bind && newParent != null)
             m_boundToParent = true;
-        return true;
+        return added;
     }
 
     public bool SetParent( rmUiObject parent )
@@ -513,9 +518,9 @@ public class rmUiObject
 
         if (null != parent)
         {
-            // AddChild returns false if parent is one of this node's descendants. That result is
-            // ignored, and the node stays detached with depth 0.
-            parent.AddChild( this );            
+            // AddChild returns false if parent is one of this node's descendants. The node then
+            // stays detached with depth 0, and that false is returned.
+            return parent.AddChild( this );            
         }
         else
         {

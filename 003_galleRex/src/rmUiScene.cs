@@ -237,7 +237,7 @@ public class rmUiScene : rmUiObject
 		{
 			if (obj.IsDeleteMe())
 			{
-				rmUiObject parent = obj.GetParent();
+				rmUiObject parent = obj.GetParent(), sibling = obj.GetSibling();
 
 				// Children bound to the parent are deleted along with it. The others move up to
 				// the deleted object's parent.
@@ -260,6 +260,8 @@ public class rmUiScene : rmUiObject
 					
 
 				}
+				// The siblings that followed it are still updated this frame.
+				UpdateObject(sibling,dt);
 				return;
 					
 			}
@@ -332,7 +334,7 @@ public class rmUiScene : rmUiObject
 		{
 			if (obj.IsDeleteMe())
 			{
-				rmUiObject parent = obj.GetParent();
+				rmUiObject parent = obj.GetParent(), sibling = obj.GetSibling();
 				
 				obj.DetachNodeHierarchy();
 				
@@ -352,6 +354,8 @@ public class rmUiScene : rmUiObject
 					}
 
 				}
+				// The siblings that followed it are still drawn this frame.
+				RenderObject( sibling);
 				return;
 			}
 			

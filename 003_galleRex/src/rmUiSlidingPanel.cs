@@ -167,8 +167,8 @@ public class rmUiSlidingPanel : rmUiSurface
 		d *= m_maxExtent;
 		d += m_homePosition;
 
-		// This compares the world position, while IsHome compares the local position.
-		Vector2 val = m_worldPos - d;
+		// Like IsHome, this compares the local position.
+		Vector2 val = m_localPos - d;
 		float dist = val.magnitude;
 		if (dist < 0.01f)
 		{
