@@ -9,8 +9,7 @@ public class rmUnityAd : MonoBehaviour
 		void Awake ()
 		{
 				if (Advertisement.isSupported) {
-			var debug = false;
-						Advertisement.Initialize (m_gameId, debug);
+						Advertisement.Initialize (m_gameId, false);
 
 						m_adsAvailable = true;
 				} else {
