@@ -114,7 +114,7 @@ public class rmCommManager : rmSingleton<rmCommManager>
 	//---------------------------------------------------------------
 	//	The reply is the member's save game as stored, Mime64 text (empty when there is none).
 	//---------------------------------------------------------------
-	public rmCommReqGet AbcGetSaveGameDataaaa(string strMemberId)
+	public rmCommReqGet AbcGetSaveGameData(string strMemberId)
 	{
 		rmCommReqGet req = CreateUnityGetObj();
 		req.Init(m_strBaseUrl + "savegame", null, true);

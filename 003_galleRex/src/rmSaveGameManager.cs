@@ -197,7 +197,7 @@ class rmSaveGameManager : rmSingleton<rmSaveGameManager>
 
     internal rmCommReqGet GetSaveGameData(string strMemberId)
     {
-        rmCommReqGet req = rmCommManager.Get().AbcGetSaveGameDataaaa(strMemberId);
+        rmCommReqGet req = rmCommManager.Get().AbcGetSaveGameData(strMemberId);
         return (req);
     }
 
