@@ -10,7 +10,7 @@ public class rmNetMessage
 	public rmNetMessage() { m_id = ++s_masterMessageId; }
 	//-----------------
 	public virtual ushort GetMessageType() { return 65535; }
-	public virtual bool Supercedes(rmNetMessage newMsg) { return false; }
+	public virtual bool Supercedes(rmNetMessage oldMsg) { return false; }
 
 	//-----------------
 	public void DeleteMe() { m_deleteMe = true; }
