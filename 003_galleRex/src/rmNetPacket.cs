@@ -48,8 +48,7 @@ public class rmNetPacket
 
 	public string GetBufferAsHexString()
 	{
-		String s = rmUtil.GetByteBufferAsHexString(m_buff);
-		return s;
+		return rmUtil.GetByteBufferAsHexString(m_buff);
 	}
 
 

@@ -197,14 +197,12 @@ class rmSaveGameManager : rmSingleton<rmSaveGameManager>
 
     internal rmCommReqGet GetSaveGameData(string strMemberId)
     {
-        rmCommReqGet req = rmCommManager.Get().AbcGetSaveGameData(strMemberId);
-        return (req);
+        return rmCommManager.Get().AbcGetSaveGameData(strMemberId);
     }
 
     internal rmCommReqGet CheckForSaveGameData(string name, string pwd)
     {
-        rmCommReqGet req = rmCommManager.Get().AbcGetCheckSaveGame(name, pwd);
-        return (req);
+        return rmCommManager.Get().AbcGetCheckSaveGame(name, pwd);
     }
 
 

@@ -45,8 +45,7 @@ public class rmTableRecord {
   public bool SetData( int offset,  int len, String fldData) {
 
     // Non-ASCII characters become '?' under the ASCII encoding.
-    byte[]  sb = System.Text.Encoding.ASCII.GetBytes(fldData);
-    return( SetData( offset, len, sb ) );
+    return( SetData( offset, len, System.Text.Encoding.ASCII.GetBytes(fldData) ) );
   }
 
   public bool SetData( int recOffset, int dataSize, byte[] srcData ) {
@@ -125,9 +124,7 @@ public class rmTableRecord {
   // ---------------------------------------------------
   public bool CompareData( int fldOffset, int fldLen, String matchData ) {
 
-    byte[]  mb = System.Text.Encoding.ASCII.GetBytes(matchData);
-
-    return CompareData( fldOffset, fldLen, mb );
+    return CompareData( fldOffset, fldLen, System.Text.Encoding.ASCII.GetBytes(matchData) );
   }
 
   bool CompareData( int fldOffset, int fldLen, byte[] srcData ) {

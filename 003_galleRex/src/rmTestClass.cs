@@ -126,9 +126,8 @@ public class rmTestClass : rmEventListener
   {
     bool bWasErrorResult = false;
 
-    string outcome = null;
     reader.ReadStartElement("code");
-    outcome = reader.ReadString();
+    string outcome = reader.ReadString();
     reader.ReadEndElement();
 
     // A code starting with "2" counts as success. Any other code is expected to be followed by an
