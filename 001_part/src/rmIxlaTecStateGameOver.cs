@@ -118,7 +118,7 @@ public class rmIxlaTecStateGameOver : rmIxlaTecStateLevelCompleted
 
        // x starts at the right edge of the centred block, and bits are drawn from least
        // significant leftwards, so bit 0 ends up rightmost.
-       x = (((int)disp.m_pixWidth - width)/2)+width;
+       x = ((disp.m_pixWidth - width)/2)+width;
 
         for ( int i=0 ; i<16 ; ++i )
         {
