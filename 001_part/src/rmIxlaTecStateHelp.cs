@@ -164,8 +164,7 @@ public class rmIxlaTecStateHelp : rmIxlaTecState
     {
         if (m_scene != null)
         {
-            float dt = Time.deltaTime;
-            m_scene.Update(dt);
+            m_scene.Update(Time.deltaTime);
         }
     }
     public override void OnGUI()

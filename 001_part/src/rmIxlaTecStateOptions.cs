@@ -133,8 +133,7 @@ public class rmIxlaTecStateOptions : rmIxlaTecState
      /// </summary>
      void Test()
     {
-        ScoreInfo info;
-        info = new ScoreInfo();
+        ScoreInfo info = new ScoreInfo();
         info.id = SystemInfo.deviceUniqueIdentifier;
         info.gametype = "story";
         info.acc = (int) rmUtil.RandRange(0, 100);
