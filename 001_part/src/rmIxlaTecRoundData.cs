@@ -78,10 +78,10 @@ public class rmIxlaTecRoundData
     {
         str = str.ToLower().Trim();
 
-        string[] sa = new string[] { "bin", "oct", "dec", "hex", "ascii", "end" };
+        string[] prefixes = new string[] { "bin", "oct", "dec", "hex", "ascii", "end" };
 
         int num = 0;
-        foreach (string s in sa)
+        foreach (string s in prefixes)
         {
             if (str.StartsWith(s))
                 return (ShotType)num;

@@ -205,13 +205,13 @@ public class rmIxlaTecState
 
     public rmFloatText CreateFloatText(float x, float y, string str, bool centerX = false)
     {
-        rmFloatText ttt = rmObj.New<rmFloatText>();
-        ttt.Print(str);
-        ttt.transform.position = new Vector3(x, y, 0f);
+        rmFloatText floatText = rmObj.New<rmFloatText>();
+        floatText.Print(str);
+        floatText.transform.position = new Vector3(x, y, 0f);
         if (centerX)
-            ttt.CenterX();
+            floatText.CenterX();
 
-        return ttt;
+        return floatText;
     }
 
     /// <summary>

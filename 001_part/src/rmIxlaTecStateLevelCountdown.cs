@@ -60,9 +60,9 @@ public class rmIxlaTecStateLevelCountdown : rmIxlaTecState
 
         // m_type indexes both modes and levelSounds, so it must stay within 0 to 5, and both
         // arrays must keep the same order.
-        int modeter = (int)m_levelData.m_type;
+        int modeIndex = (int)m_levelData.m_type;
         // Rounds are shown counting from 1, while GetLevel counts from 0.
-        int levly = rmSingleton<rmIxlaTecDbase>.Get().GetLevel() + 1;
+        int round = rmSingleton<rmIxlaTecDbase>.Get().GetLevel() + 1;
         string str = "";
 
         CreateSlamText("ROUND", m_game.m_soundSpeachRound, 1.5f, new Vector3(2, 8, 0), false);
@@ -72,10 +72,10 @@ public class rmIxlaTecStateLevelCountdown : rmIxlaTecState
         // Finds the highest set bit from 32 down. Round 6 (binary 110) starts at r = 4 and speaks
         // "one, one, zero". A round above 63 loses its high bits, so a multiple of 64 shows no
         // digits.
-        for (r = 32; r > 0 && 0 == (levly & r); r >>= 1) ;
+        for (r = 32; r > 0 && 0 == (round & r); r >>= 1) ;
         for (; r > 0; r >>= 1)
         {
-            if (0 == (levly & r))
+            if (0 == (round & r))
             {
                 CreateSlamText("", m_game.m_soundSpeachZero, dlDelay, new Vector3(64, 25, 0));
                 str += "0";
@@ -91,10 +91,10 @@ public class rmIxlaTecStateLevelCountdown : rmIxlaTecState
 
         CreateSlamText(str, null, 2.0f, new Vector3(64, 26, 0));
 
-        CreateSlamText(modes[modeter], null, 2.5f, new Vector3(0, 44, 0));
+        CreateSlamText(modes[modeIndex], null, 2.5f, new Vector3(0, 44, 0));
         dlDelay += 0.5f;
 
-        CreateSlamText("", levelSounds[modeter], dlDelay, new Vector3(0, 70, 0));
+        CreateSlamText("", levelSounds[modeIndex], dlDelay, new Vector3(0, 70, 0));
     }
 
     protected rmSlideyText CreateSlideyText(string str, AudioClip sound, float delay, Vector3 spos, Vector3 epos)
