@@ -72,12 +72,12 @@ public class rmIxlaTecStatePause : rmIxlaTecState
 	{
    		ShowPanel();
 
-   		int x = 400;
-        int y = 60;
-        float ny = y+20;
+   		int w = 400;
+        int h = 60;
+        float ny = h+20;
         float cy = rmUi.GetScreenHeight() - ny;
         float t = 0.5f;
-        float xNewPos  = (rmUi.GetScreenWidth()-x)/2;
+        float xNewPos  = (rmUi.GetScreenWidth()-w)/2;
 
         // Buttons exist only when paused from in-game; otherwise only Escape leaves this state.
         if(m_calledFromIngame)
@@ -87,13 +87,13 @@ public class rmIxlaTecStatePause : rmIxlaTecState
             // the right, and both reach the centred x in 0.5 s.
             cy -= ny;
 
-            m_buttonStart = new rmUiButton("Resume",x,y,ButtonOkCallback);
+            m_buttonStart = new rmUiButton("Resume",w,h,ButtonOkCallback);
             m_buttonStart.SetParent (m_scene);
-            m_buttonStart.SetPosition (-x,cy);
+            m_buttonStart.SetPosition (-w,cy);
             m_buttonStart.SetMover(new rmUiObjectMoverLerp(new Vector2(xNewPos , cy), m_buttonStart.m_localPos, t));
             cy+= ny;
 
-            m_buttonQuit = new rmUiButton("Quit",x,y,ButtonOkCallback);
+            m_buttonQuit = new rmUiButton("Quit",w,h,ButtonOkCallback);
             m_buttonQuit.SetParent (m_scene);
 	        m_buttonQuit.SetPosition (rmUi.GetScreenWidth(), cy);
             m_buttonQuit.SetMover(new rmUiObjectMoverLerp(new Vector2(xNewPos , cy), m_buttonQuit.m_localPos, t));

@@ -86,11 +86,11 @@ public class rmIxlaTecStateTrainingMenu : rmIxlaTecState
     public void HideButtons()
     {
         // Walks only the direct children of the scene root; nested buttons are not moved.
-        for (rmUiObject caller = m_scene.GetChild(); caller != null; caller = caller.GetSibling())
+        for (rmUiObject child = m_scene.GetChild(); child != null; child = child.GetSibling())
         {
-            if (caller is rmUiButton)
+            if (child is rmUiButton)
             {
-                rmUiButton button = caller as rmUiButton;
+                rmUiButton button = child as rmUiButton;
                 button.MoveToHome();
             }
         }
