@@ -269,8 +269,8 @@ public class rmIxlaTecState
             int dw = 4;
             int xPos = m_game.m_ledScoreBoard.m_pixWidth - dw;
 
-            rmSpriteAnimFrame fontOn = m_game.m_fontTiny.GetFrame(15u);
-            rmSpriteAnimFrame fontOff = m_game.m_fontTiny.GetFrame(16u);
+            rmSpriteAnimFrame fontOn = m_game.m_fontTiny.GetFrame((uint)rmIxlaTecCharSpriteSet.Type.majorSwitchUp);
+            rmSpriteAnimFrame fontOff = m_game.m_fontTiny.GetFrame((uint)rmIxlaTecCharSpriteSet.Type.majorSwitchDown);
             
             if (rmIxlaTecGameStats.IsBeatingHiScore())
                 board.SetColor(Color.green);

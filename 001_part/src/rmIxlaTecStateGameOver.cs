@@ -96,8 +96,8 @@ public class rmIxlaTecStateGameOver : rmIxlaTecStateLevelCompleted
         }
         int score = rmIxlaTecGameStats.m_score;
 
-        rmSpriteAnimFrame onFrame = m_game.m_fontTiny.GetFrame(15);
-        rmSpriteAnimFrame offFrame = m_game.m_fontTiny.GetFrame(16);
+        rmSpriteAnimFrame onFrame = m_game.m_fontTiny.GetFrame((uint)rmIxlaTecCharSpriteSet.Type.majorSwitchUp);
+        rmSpriteAnimFrame offFrame = m_game.m_fontTiny.GetFrame((uint)rmIxlaTecCharSpriteSet.Type.majorSwitchDown);
 
         // The first pass only measures the 16-bit pattern so it can be centred. Set bits use the
         // off frame and clear bits use the on frame plus one pixel of gap.
