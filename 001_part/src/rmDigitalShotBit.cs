@@ -91,7 +91,7 @@ public class rmDigitalShotDecimal : rmDigitalShot
         m_binaryData = new char[numDigits];
         m_strBinary = "";
 
-        int i = (int)(numDigits - 1);
+        int i = numDigits - 1;
         do
         {
             if ((val & 1) != 0)

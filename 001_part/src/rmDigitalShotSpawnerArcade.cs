@@ -46,13 +46,13 @@ public class rmDigitalShotSpawnerArcade : rmDigitalShotSpawner {
 
 		switch (m_data.m_type) {
 		case rmIxlaTecRoundData.ShotType.Binary:
-			ret = new rmDigitalShot(m_font, (int)dc);
+			ret = new rmDigitalShot(m_font, dc);
 			break;
 		case rmIxlaTecRoundData.ShotType.Decimal:
-			ret = new rmDigitalShotDecimal(m_font, (int)dc);
+			ret = new rmDigitalShotDecimal(m_font, dc);
 			break;
 		case rmIxlaTecRoundData.ShotType.Hexidecimal:
-			ret = new rmDigitalShotHex(m_font, (int)dc);
+			ret = new rmDigitalShotHex(m_font, dc);
 			break;
 		case rmIxlaTecRoundData.ShotType.Ascii:
 			break;

@@ -18,7 +18,7 @@ public class rmDigitalShotSpawnerAscii : rmDigitalShotSpawner
 	
 	public rmDigitalShotSpawnerAscii(rmIxlaTecRoundData leveldata) : base(leveldata)
 	{
-		m_maxRampUpTime = (float)leveldata.m_timeLeft; 
+		m_maxRampUpTime = leveldata.m_timeLeft; 
 		m_waitTime = 2;
 		
 		m_strIdx = 0;
@@ -95,7 +95,7 @@ public class rmDigitalShotSpawnerAscii : rmDigitalShotSpawner
 		// m_t ramps from 0 to 1 over the round's starting time.
 		m_t = 		    Mathf.Min(1,m_timeAlive/m_maxRampUpTime);
 		s_t = Mathf.Min(1,m_timeAlive/(m_maxRampUpTime*2));
-		m_speedBoost = (float)0.9999f;
+		m_speedBoost = 0.9999f;
 
 		base.Update(dt);
 	}

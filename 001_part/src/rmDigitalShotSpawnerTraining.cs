@@ -12,7 +12,7 @@ public class rmDigitalShotSpawnerTrainingAscii : rmDigitalShotSpawner
 
 	public rmDigitalShotSpawnerTrainingAscii(rmIxlaTecRoundData leveldata) : base(leveldata)
 	{
-		m_maxRampUpTime = (float)leveldata.m_timeLeft; 
+		m_maxRampUpTime = leveldata.m_timeLeft; 
 		m_waitTime = 2;
 
 		// Character codes 65 to 90, giving 26 entries, so m_digitsLeft is 26.
@@ -82,7 +82,7 @@ public class rmDigitalShotSpawnerTrainingAscii : rmDigitalShotSpawner
 	{		
 		m_t = 		    Mathf.Min(1,m_timeAlive/m_maxRampUpTime);
 		s_t = Mathf.Min(1,m_timeAlive/(m_maxRampUpTime*2));
-		m_speedBoost = (float)0.9999f;
+		m_speedBoost = 0.9999f;
 
 		base.Update(dt);
 	}

@@ -80,7 +80,7 @@ public class rmDigitalShotSpawnerTrainingDecimal : rmDigitalShotSpawner
         m_t = Mathf.Min(1, m_timeAlive / m_maxRampUpTime);
         s_t = Mathf.Min(1, m_timeAlive / (m_maxRampUpTime * 2f));
 
-        m_speedBoost = (float)0.9999f;
+        m_speedBoost = 0.9999f;
         base.Update(dt);
     }
 

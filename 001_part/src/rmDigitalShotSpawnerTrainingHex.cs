@@ -32,7 +32,7 @@ public class rmDigitalShotSpawnerTrainingHex : rmDigitalShotSpawnerTrainingDecim
 		// Once the list runs out, hex stays 0, so zeros keep spawning.
 		if (m_numIdx < m_nums.Length)
         {
-            hex = (int)m_nums[m_numIdx++];
+            hex = m_nums[m_numIdx++];
 			
 		}
 		Debug.Log("SPAWNING " + hex); 

@@ -729,7 +729,7 @@ public class rmIxlaTecGame : rmIxlaTecGameBase
 		// Update "skin"
 		GUI.skin = m_guiSkin;
 
-		float fps = ((float)m_frmCount) / ((float)m_totalTime);
+		float fps = ((float)m_frmCount) / m_totalTime;
 
 		// Don't draw until we are open and valid
 		if( null != m_currState )
@@ -757,7 +757,7 @@ public class rmIxlaTecGame : rmIxlaTecGameBase
 
 	private Rect GetCenteredRect( int w, int h, int y )
 	{
-		var width = (int)Screen.width;
+		var width = Screen.width;
 		var x = (width - w) / 2;
 
 		return new Rect( x, y, w, h );
