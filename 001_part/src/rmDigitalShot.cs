@@ -395,11 +395,10 @@ public class rmDigitalShot
                 }
 
                 rmPixelExplodeImage explode = rmObj.New<rmPixelExplodeImage>();
-                int ptScale = 2;
                 if (null != explode)
                 {
                            explode.Init(shotX, shotY, f.m_width, f.m_height, f.m_rawPixelData,
-                            rmIxlaTecGame.Get().m_ledMainBoard, true, m_colour, ptScale);
+                            rmIxlaTecGame.Get().m_ledMainBoard, true, m_colour, 2);
                 }
 
                 // A fixed width sets only the advance to the next glyph. The burst still uses the

@@ -119,8 +119,6 @@ public class rmDigitalShotDecimal : rmDigitalShot
 
     protected override string GetNextVal()
     {
-        string str = "";
-
         if (m_val == -1)
         {
             // Picks from 0 up to 10^digits - 1, then takes it modulo the level cap. A cap of zero
@@ -134,7 +132,7 @@ public class rmDigitalShotDecimal : rmDigitalShot
             m_val = v;
         }
 
-        str = System.Convert.ToString(m_val);
+        string str = System.Convert.ToString(m_val);
         return (str);
     }
 }

@@ -209,10 +209,8 @@ public class rmDigitalShotSpawner
     private int GetRandColumn(int len)
     {
 
-        int col = 1;
-        float tmp = 0.0f;
-        tmp = rmUtil.RandRange(1, m_data.m_columns - len);
-        col = (int)tmp;
+        float tmp = rmUtil.RandRange(1, m_data.m_columns - len);
+        int col = (int)tmp;
         col += (MAX_COLUMNS - m_data.m_columns) / 2;
 
         return (col);

@@ -77,22 +77,20 @@ public class rmIxlaTecComm
     }
     internal rmCommReqGet Logon(string struserName, string strPwd, rmCommReqDelegate cb)
     {
-        bool bVerbose = true;
         string strUrl = m_strBaseApiUrl + "login";
         rmCommReqGet getReq = rmCommManager.Get().CreateUnityGetObj();
         rmEventComm eventParams = new rmEventComm(rmEventId.None, rmEventId.None, null);
-        getReq.Init(strUrl, eventParams, bVerbose, cb);
+        getReq.Init(strUrl, eventParams, true, cb);
         AddAuthorisationHeader(getReq, struserName, strPwd);
         getReq.StartCoroutine(getReq.DoActionUnity());
         return getReq;
     }
     public rmCommReqPost Logout(rmCommReqDelegate cb)
     {
-        bool bVerbose = true;
         string strUrl = m_strBaseApiUrl + "logout.xml";
         rmCommReqPost postReq = rmCommManager.Get().CreateUnityPostObj();
         rmEventComm eventParams = new rmEventComm(rmEventId.Internal100, rmEventId.None, null);
-        postReq.Init(strUrl, eventParams, bVerbose, cb);
+        postReq.Init(strUrl, eventParams, true, cb);
         postReq.StartCoroutine(postReq.DoActionUnity());
         return postReq;
     }
@@ -130,22 +128,18 @@ public class rmIxlaTecComm
     }
     public rmCommReqGet GetHiScoreList(rmCommReqDelegate cb)
     {
-        bool bVerbose = true;
         string strUrl = m_strBaseApiUrl + "contacts";
         rmCommReqGet getReq = rmCommManager.Get().CreateUnityGetObj();
-        rmEventComm eventParams = null;
-        getReq.Init(strUrl, eventParams, bVerbose, cb);
+        getReq.Init(strUrl, null, true, cb);
         AddAuthorisationHeader(getReq, m_username, m_password);
         getReq.StartCoroutine(getReq.DoActionUnity());
         return getReq;
     }
     public rmCommReqGet GetRank(string jsonData, rmCommReqDelegate cb)
     {
-        bool bVerbose = true;
         string strUrl = m_strBaseApiUrl + "hiscore_new";
         rmCommReqGet getReq = rmCommManager.Get().CreateUnityGetObj();
-        rmEventComm eventParams = null;
-        getReq.Init(strUrl, eventParams, bVerbose, cb);
+        getReq.Init(strUrl, null, true, cb);
         getReq.AddField("action", "rank");
         getReq.AddField("data", jsonData);
         getReq.StartCoroutine(getReq.DoActionUnity());
@@ -153,11 +147,10 @@ public class rmIxlaTecComm
     }
     public rmCommReqGet TestGet(rmCommReqDelegate cb)
     {
-        bool bVerbose = true;
         string strUrl = "http://google.com";
         rmCommReqGet getReq = rmCommManager.Get().CreateUnityGetObj();
         rmEventComm eventParams = new rmEventComm(rmEventId.Internal100, rmEventId.None, null);
-        getReq.Init(strUrl, eventParams, bVerbose, cb);
+        getReq.Init(strUrl, eventParams, true, cb);
         getReq.StartCoroutine(getReq.DoActionUnity());        
         return getReq;
     }

@@ -778,8 +778,7 @@ public class rmIxlaTecGame : rmIxlaTecGameBase
 	{
 		vol *= rmIxlaTecOptions.GetSfxVolume();
 
-		var loop = false;
-		rmSingleton<rmSoundManager>.Get().Play( theSound, loop, vol );
+		rmSingleton<rmSoundManager>.Get().Play( theSound, false, vol );
 	}
 
 	// Stop all music
@@ -810,10 +809,8 @@ public class rmIxlaTecGame : rmIxlaTecGameBase
 		{
 			vol		*= rmIxlaTecOptions.GetMusicVolume();
 
-			var cb	= true;
-
 			// Start music playing
-			rmSingleton<rmSoundManager>.Get().PlayMusic( theSound, 0.5f, true, true, vol, cb );
+			rmSingleton<rmSoundManager>.Get().PlayMusic( theSound, 0.5f, true, true, vol, true );
 
 			// The name is recorded so later calls can skip a restart; StopMusic clears it.
 			m_strCurrentSong = theSound.name;
@@ -929,9 +926,7 @@ public class rmIxlaTecGame : rmIxlaTecGameBase
 		dto.rankonly = rankOnly ? 1 :0;
 		dto.difficulty = (int)difficulty;
 
-		var val		= "";
-
-		val = GetJson( dto );
+		var val = GetJson( dto );
 		
 		Debug.LogWarning( val );
 		var key		= "RANK_ENCRYPTION_KEY_PLACEHOLDER";
