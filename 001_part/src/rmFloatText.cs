@@ -16,7 +16,7 @@ public class rmFloatText : rmText2d
 
         SetTimeToLive(1.8f);
         SetDestAlpha(0, 1.2f);
-        SetFlag(2);
+        SetFlag(rmOBJ_FLAG_UPDATE);
         m_charPerSecondTime = 0;
 
         m_disp = rmIxlaTecGame.Get().m_ledMainBoard;
