@@ -338,7 +338,7 @@ public class rmDigitalShot
     {
         float startX = m_pos.x;
         float startY = m_pos.y;
-        float __x = startX;
+        float lineStartX = startX;
         float rowMaxHeight = 0.0f;
         byte[] bytes;
 
@@ -377,7 +377,7 @@ public class rmDigitalShot
         {
             // A line break returns x to the starting column and moves down by the tallest glyph in
             // the row.
-            startX = __x;
+            startX = lineStartX;
             startY += rowMaxHeight + yspace;
             rowMaxHeight = 0;
         }

@@ -9,7 +9,7 @@ public class rmDigitalShotSpawnerAscii : rmDigitalShotSpawner
 	float s_t;
 
 	List<string> m_strList = new List<string>();
-	string[] str1 = new string[]{"OICU","YOU CANNOT WIN","GIVE UP NOW","TWO BIT OPERATOR","THAT MEGA HERTZ","BYTE ME","BIT BIT BIT BYTE BYTE BYE..."};
+	string[] m_phrases = new string[]{"OICU","YOU CANNOT WIN","GIVE UP NOW","TWO BIT OPERATOR","THAT MEGA HERTZ","BYTE ME","BIT BIT BIT BYTE BYTE BYE..."};
 
 	int		m_strIdx;
 	string	currString;
@@ -22,13 +22,13 @@ public class rmDigitalShotSpawnerAscii : rmDigitalShotSpawner
 		m_waitTime = 2;
 		
 		m_strIdx = 0;
-		currString = str1[m_strIdx];
+		currString = m_phrases[m_strIdx];
 		currStringIdx = 0;
 		
 		// Counts only non-space characters, for example "OICU" gives 4 and "YOU CANNOT WIN" gives
 		// 12, because spaces are never spawned.
 		int sumLen = 0;
-		foreach(string s in str1)
+		foreach(string s in m_phrases)
 		{
 			sumLen += s.Length;
 
@@ -77,9 +77,9 @@ public class rmDigitalShotSpawnerAscii : rmDigitalShotSpawner
 		if(currStringIdx == currString.Length)
 		{
 			// Moving to the next phrase inserts a 3 s pause.
-			if((++m_strIdx) < str1.Length)
+			if((++m_strIdx) < m_phrases.Length)
 			{
-				currString = str1[m_strIdx];
+				currString = m_phrases[m_strIdx];
 				currStringIdx = 0;
 				m_spawnTimer = 3;
 			}
