@@ -42,31 +42,31 @@ public class rmPixelExplodeImage : rmPixelExplode
         m_color = new Color[count];
 
         count = 0;
-        float upDownRange = 0;
-        float leftRrightRange = 0;
-        float upDownInc = 0;
-        float leftRrightInc = 0;
+        float xMin = 0;
+        float xMax = 0;
+        float yMin = 0;
+        float yMax = 0;
 
         // The x range becomes [Left ? -1 : 0, Right ? 1 : 0] and the y range [Up ? -1 : 0, Down ?
         // 1 : 0], so y below zero means up. With no flags set, particles do not move.
         if (0 != (m_directionsAllowed & Dir_Up))
         {
-            upDownInc = -1;
+            yMin = -1;
         }
 
         if (0 != (m_directionsAllowed & Dir_Down))
         {
-            leftRrightInc = 1;
+            yMax = 1;
         }
 
         if (0 != (m_directionsAllowed & Dir_Left))
         {
-            upDownRange = -1;
+            xMin = -1;
         }
 
         if (0 != (m_directionsAllowed & Dir_Right))
         {
-            leftRrightRange = 1;
+            xMax = 1;
         }
 
         for (int ridx = 0; ridx < h; ridx++)
@@ -77,7 +77,7 @@ public class rmPixelExplodeImage : rmPixelExplode
                 if (pixels[idx].a > 0)
                 {
                     m_points[count] = new Vector2(cidx + x, ridx + y);
-                    m_directions[count] = new Vector2(rmUtil.RandRange(upDownRange, leftRrightRange), rmUtil.RandRange(upDownInc, leftRrightInc));
+                    m_directions[count] = new Vector2(rmUtil.RandRange(xMin, xMax), rmUtil.RandRange(yMin, yMax));
                     m_fadeRates[count] = rmUtil.RandRange(0.5f, 2f);
                     m_color[count] = new Color(color.r, color.g, color.b, color.a);
                     count++;

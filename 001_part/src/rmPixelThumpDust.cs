@@ -37,29 +37,29 @@ public class rmPixelThumpDust : rmPixelExplodeImage
         m_color = new Color[count];
 
         count = 0;
-        float upDownRange = 0;
-        float leftRrightRange = 0;
-        float upDownInc = 0;
-        float leftRrightInc = 0;
+        float xMin = 0;
+        float xMax = 0;
+        float yMin = 0;
+        float yMax = 0;
 
         if (0 != (m_directionsAllowed & Dir_Up))
         {
-            upDownInc = -1;
+            yMin = -1;
         }
 
         if (0 != (m_directionsAllowed & Dir_Down))
         {
-            leftRrightInc = 1;
+            yMax = 1;
         }
 
         if (0 != (m_directionsAllowed & Dir_Left))
         {
-            upDownRange = -1;
+            xMin = -1;
         }
 
         if (0 != (m_directionsAllowed & Dir_Right))
         {
-            leftRrightRange = 1;
+            xMax = 1;
         }
 
         for (int c = 0; c < w; c++)
@@ -72,7 +72,7 @@ public class rmPixelThumpDust : rmPixelExplodeImage
                 if (pixels[idx].a > 0)
                 {
                     m_points[count] = new Vector2(c + x, r + y);
-                    m_directions[count] = new Vector2(rmUtil.RandRange(upDownRange, leftRrightRange), rmUtil.RandRange(upDownInc, leftRrightInc));
+                    m_directions[count] = new Vector2(rmUtil.RandRange(xMin, xMax), rmUtil.RandRange(yMin, yMax));
                     m_fadeRates[count] = rmUtil.RandRange(0.5f, 2f);
                     m_color[count] = new Color(color.r, color.g, color.b, color.a);
                     count++;
