@@ -90,8 +90,7 @@ public class rmSlamText : rmSlideyText
 		float 						y 			= transform.position.y;
 		float 						x 			= startX;
 		float 						lineHeight 	= 0;
-		byte [] 					bytes;
-		bytes 		= Encoding.ASCII.GetBytes(m_text);
+		byte [] 					bytes 		= Encoding.ASCII.GetBytes(m_text);
 		int 						sz 			= bytes.Length;
 		rmSpriteAnim 				font 		= m_font;
 		rmPixelThumpDust			seg;
@@ -149,7 +148,6 @@ public class rmSlamText : rmSlideyText
 					
 					seg = rmObj.New<rmPixelThumpDust>();
 					
-					int shadowsize = 2;
 					if ( null != seg )
 					{
 						seg.Init(
@@ -161,7 +159,7 @@ public class rmSlamText : rmSlideyText
 							,rmIxlaTecGame.Get().m_ledMainBoard
 							,true
 							,Color.white
-							,shadowsize
+							,rmPixelThumpDust.Dir_Down
 							);
 					}
 					
