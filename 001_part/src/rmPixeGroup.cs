@@ -47,8 +47,7 @@ public class rmPixeGroup
 
             float per = moveWorkTime / moveTime;
             SetPosition(Vector3.Lerp(m_startPos, m_destPos, per));
-            Vector3 hop;
-            hop = new Vector3();
+            Vector3 hop = new Vector3();
             hop.x = rmUtil.QuarticEaseOut(m_startPos.x, m_destPos.x, per);
             hop.y = rmUtil.QuarticEaseOut(m_startPos.y, m_destPos.y, per);
             hop.z = rmUtil.QuarticEaseOut(m_startPos.z, m_destPos.z, per);

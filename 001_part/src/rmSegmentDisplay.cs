@@ -81,7 +81,6 @@ public class rmSegmentDisplay: MonoBehaviour
 	/// </summary>
 	private bool CreateBuffers(int numSegments)
 	{
-		bool success=false;
 		int numVertices = numSegments * 6;
 		int numTris = numSegments * 4 * 3;	
 		m_vertices = new Vector3[numVertices];
@@ -90,7 +89,7 @@ public class rmSegmentDisplay: MonoBehaviour
 		m_vertexColours = new Color[numVertices];
 		m_segColours = new Color[numSegments];
 		// Always returns false.
-		return success;
+		return false;
 	}
 	
 	float fmod(float a,float b)

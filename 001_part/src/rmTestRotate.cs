@@ -13,7 +13,6 @@ public class rmTestRotate : MonoBehaviour
 	// Update is called once per frame
 	public void Update()
 	{
-		float dt = Time.deltaTime * m_speed;
-        transform.Rotate(0, 0, dt);
+        transform.Rotate(0, 0, Time.deltaTime * m_speed);
 	}
 }

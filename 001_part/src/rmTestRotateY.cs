@@ -13,7 +13,6 @@ public class rmTestRotateY : MonoBehaviour
 	// Update is called once per frame
 	public void Update()
 	{
-		float dt = Time.deltaTime * m_speed;
-		transform.Rotate(0, dt, 0);
+		transform.Rotate(0, Time.deltaTime * m_speed, 0);
 	}
 }

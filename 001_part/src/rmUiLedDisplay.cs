@@ -730,9 +730,7 @@ public partial class rmUiLedDisplay : MonoBehaviour
 	{
 		if(m_showsStats)
 		{
-			float x=5;
-			float y =2;
-			BlitText(x,y,"I>" + m_updateIdx + " H>" +m_hashTableCurr.Count);
+			BlitText(5,2,"I>" + m_updateIdx + " H>" +m_hashTableCurr.Count);
 		}
 
 		// The whole elapsed time is passed on as dt, so fading follows real time even when updates
