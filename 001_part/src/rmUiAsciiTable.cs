@@ -15,7 +15,7 @@ public class rmUiAsciiTable : rmUiObject
     /// Builds a binary string of at most 16 digits with no leading zeros, for example 5 gives
     /// "101"; zero still yields "0" because the first digit is written before the check.
     /// </summary>
-    protected string GetScore(int v)
+    protected string GetBinaryString(int v)
     {
         string s = "";
         for (int i = 0; i < 16; i++)
@@ -62,7 +62,7 @@ public class rmUiAsciiTable : rmUiObject
         s = val.ToString("X2");
         BlitText(20, y, s, Color.red);
 
-        s = GetScore(val);
+        s = GetBinaryString(val);
         BlitText(35, y, s, Color.white);
 
         // Only printable characters get a glyph; 32 (space) and 127 are left blank.
