@@ -758,7 +758,7 @@ public partial class rmUiLedDisplay : MonoBehaviour
 			if(m_clearFrames) BlitRecords(false);
 		}
 	}
-	public float GetAAA()
+	public float GetFadeRate()
 	{
 		return m_gridFadeRate[0];
 	}
