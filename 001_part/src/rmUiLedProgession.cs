@@ -17,34 +17,34 @@ public class rmUiLedProgession : rmUiLedDisplay
 		SetBlendMode(BlendMode.HidePixel);
 
 		int bx = 0;
-		int by = 1;
+		int step = 1;
 		int start = 6;
 		
 		if(m_leftSide)
 		{
 			bx = m_pixWidth-1;
-			by = -1;
+			step = -1;
 		}
 		
 		RenderLine(bx,start,bx,m_pixHeight,Color.red);
-		bx+= by;
+		bx+= step;
 		RenderLine(bx,start,bx,m_pixHeight-1,Color.red);
-		bx+= by;
+		bx+= step;
 		RenderLine(bx,start,bx,m_pixHeight-1,Color.red);
-		bx+= by;
+		bx+= step;
 		RenderLine(bx,start,bx,m_pixHeight-1,Color.red);
-		bx+= by;
+		bx+= step;
 		RenderLine(bx,start,bx,m_pixHeight-1,Color.red);
-		bx+= by;
+		bx+= step;
 		start++;
 		RenderLine(bx,start,bx,m_pixHeight-1,Color.red);
-		bx+= by;
+		bx+= step;
 		start++;
 		RenderLine(bx,start,bx,m_pixHeight-1,Color.red);
-		bx+= by;
+		bx+= step;
 		start++;
 		RenderLine(bx,start,bx,m_pixHeight-1,Color.red);
-		bx+= by;
+		bx+= step;
 		start++;
 		RenderLine(bx,start,bx,m_pixHeight-1,Color.red);
 		
