@@ -121,7 +121,7 @@ public class GamePlayTests
 		Click(difficulty, 1);
 		rmIxlaTecState state = State(game);
 		Assert.IsType(paused, state);
-		Assert.Equal(difficulty, rmIxlaTecGameStats.m_lastDifficultyx.ToString().ToUpper());
+		Assert.Equal(difficulty, rmIxlaTecGameStats.m_lastDifficulty.ToString().ToUpper());
 		Key(KeyCode.Escape, 1);
 		Assert.IsType<rmIxlaTecStatePause>(State(game));
 		Assert.True(Shown("button Resume") && Shown("button Quit"));

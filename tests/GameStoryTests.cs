@@ -89,7 +89,7 @@ public class GameStoryTests : IDisposable
 		Assert.Equal(speed, ((rmIxlaTecRoundData)F(level, "m_levelData")).m_speedModifier);
 		RunUntil<rmIxlaTecStateGameOver>();
 		Assert.True(spawner.IsAtMaxRam());
-		Assert.Equal(difficulty, rmIxlaTecGameStats.m_lastDifficultyx);
+		Assert.Equal(difficulty, rmIxlaTecGameStats.m_lastDifficulty);
 		RunUntil<rmIxlaTecStateMainMenu>();
 	}
 

@@ -66,17 +66,17 @@ public class rmIxlaTecGameStats
         bool isHi = false;
         if (m_lastLevelMode == rmLevelMode.Arcade)	// Ie Endless
         {
-            isHi = (m_secondsLasted >= m_hiScores[(int)m_lastLevelMode, (int)m_lastDifficultyx].m_score);
+            isHi = (m_secondsLasted >= m_hiScores[(int)m_lastLevelMode, (int)m_lastDifficulty].m_score);
         }
         else if (m_lastLevelMode == rmLevelMode.Story)
         {
-            isHi = (m_score >= m_hiScores[(int)m_lastLevelMode, (int)m_lastDifficultyx].m_score);
+            isHi = (m_score >= m_hiScores[(int)m_lastLevelMode, (int)m_lastDifficulty].m_score);
         }
         return isHi;
     }
     static public void UpdateHiScore()
     {
-        rmHiScoreRec hs = m_hiScores[(int)m_lastLevelMode, (int)m_lastDifficultyx];
+        rmHiScoreRec hs = m_hiScores[(int)m_lastLevelMode, (int)m_lastDifficulty];
         if (hs != null)
         {
             if (m_lastLevelMode == rmLevelMode.Arcade)	// Ie Endless
@@ -89,7 +89,7 @@ public class rmIxlaTecGameStats
             }
             hs.m_hits = rmUtil.GetPercent(m_totalSpawnCount, m_totalHitCount);
             hs.m_accuracy = rmUtil.GetPercent(m_totalShotCount, m_totalShotCount - m_totalShotMissCount);
-            hs.m_difficulty = m_lastDifficultyx;
+            hs.m_difficulty = m_lastDifficulty;
         }
     }
 
@@ -111,7 +111,7 @@ public class rmIxlaTecGameStats
         m_lastLevelPlayed = 0;
         m_attempts = 0;
         m_continueCount = 0;
-        m_lastDifficultyx = rmIxlaTecDifficultyLevel.Easy;
+        m_lastDifficulty = rmIxlaTecDifficultyLevel.Easy;
         m_lastLevelMode = rmLevelMode.Arcade;
         m_levelSpeedMod = 1.0f;
         Startup();
@@ -179,7 +179,7 @@ public class rmIxlaTecGameStats
         ser.Write(m_continueCount);
         ser.Write(m_arcadeCount);
         ser.Write(m_unlocks);
-        ser.Write((int)m_lastDifficultyx);
+        ser.Write((int)m_lastDifficulty);
         ser.Write(m_levelSpeedMod);
         ser.Write((int)m_lastLevelMode);
     }
@@ -192,7 +192,7 @@ public class rmIxlaTecGameStats
         str += "contc " + m_continueCount + "\n";
         str += "arcc  " + m_arcadeCount + "\n";
         str += "unlock" + m_unlocks + "\n";
-        str += "diff  " + m_lastDifficultyx + "\n";
+        str += "diff  " + m_lastDifficulty + "\n";
         str += "spmod " + m_levelSpeedMod + "\n";
         str += "mode  " + m_lastLevelMode + "\n";
         return str;
@@ -227,7 +227,7 @@ public class rmIxlaTecGameStats
             m_continueCount = ser.ReadInt32();
             m_arcadeCount = ser.ReadInt32();
             m_unlocks = ser.ReadInt32();
-            m_lastDifficultyx = (rmIxlaTecDifficultyLevel)ser.ReadInt32();
+            m_lastDifficulty = (rmIxlaTecDifficultyLevel)ser.ReadInt32();
             m_levelSpeedMod = ser.ReadSingle();
             m_lastLevelMode = (rmLevelMode)ser.ReadInt32();
             str += "att   " + m_attempts + "\n";
@@ -235,7 +235,7 @@ public class rmIxlaTecGameStats
             str += "contc " + m_continueCount + "\n";
             str += "arcc  " + m_arcadeCount + "\n";
             str += "unlock" + m_unlocks + "\n";
-            str += "diff  " + m_lastDifficultyx + "\n";
+            str += "diff  " + m_lastDifficulty + "\n";
             str += "spmod " + m_levelSpeedMod + "\n";
             str += "mode  " + m_lastLevelMode + "\n";
         }
@@ -267,7 +267,7 @@ public class rmIxlaTecGameStats
 
     // Save Game Data
     static public int m_lastLevelPlayed = 0;
-    static public rmIxlaTecDifficultyLevel m_lastDifficultyx = rmIxlaTecDifficultyLevel.Easy;
+    static public rmIxlaTecDifficultyLevel m_lastDifficulty = rmIxlaTecDifficultyLevel.Easy;
     static public rmLevelMode m_lastLevelMode = rmLevelMode.Arcade;
     static public int m_attempts = 0;
     static public int m_continueCount = 0;

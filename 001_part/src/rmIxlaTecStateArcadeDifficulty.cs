@@ -96,18 +96,18 @@ public class rmIxlaTecStateArcadeDifficulty : rmIxlaTecState
         if (button.GetLabel().Equals(STR_BUTTON_EASY))
         {
             rmIxlaTecGameStats.m_levelSpeedMod = 0.85f;
-            rmIxlaTecGameStats.m_lastDifficultyx = rmIxlaTecDifficultyLevel.Easy;
+            rmIxlaTecGameStats.m_lastDifficulty = rmIxlaTecDifficultyLevel.Easy;
 
         }
         else if (button.GetLabel().Equals(STR_BUTTON_NORMAL))
         {
             rmIxlaTecGameStats.m_levelSpeedMod = 1.0f;
-            rmIxlaTecGameStats.m_lastDifficultyx = rmIxlaTecDifficultyLevel.Normal;
+            rmIxlaTecGameStats.m_lastDifficulty = rmIxlaTecDifficultyLevel.Normal;
         }
         else if (button.GetLabel().Equals(STR_BUTTON_HARD))
         {
             rmIxlaTecGameStats.m_levelSpeedMod = 1.15f;
-            rmIxlaTecGameStats.m_lastDifficultyx = rmIxlaTecDifficultyLevel.Hard;
+            rmIxlaTecGameStats.m_lastDifficulty = rmIxlaTecDifficultyLevel.Hard;
         }
 
         rmSingleton<rmSoundManager>.Get().StopMusic(1.1f);

@@ -64,7 +64,7 @@ public class rmIxlaTecStateGameOver : rmIxlaTecStateLevelCompleted
 
             // The rank comes back asynchronously through RankingCallBack, so m_strRank can still
             // be empty when the score is drawn; DoScoreBlit skips RANK until it is set.
-            m_game.GetRanking(rmIxlaTecGameStats.m_lastLevelMode, rmIxlaTecGameStats.m_lastDifficultyx, false, true, RankingCallBack);
+            m_game.GetRanking(rmIxlaTecGameStats.m_lastLevelMode, rmIxlaTecGameStats.m_lastDifficulty, false, true, RankingCallBack);
             m_game.SaveGame();
         }
     }

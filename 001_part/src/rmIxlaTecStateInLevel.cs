@@ -224,7 +224,7 @@ public class rmIxlaTecStateInLevel : rmIxlaTecState
         m_autoPlay = m_game.m_demoModeOn;
 
 
-        if (rmIxlaTecGameStats.m_lastDifficultyx == rmIxlaTecDifficultyLevel.Hard)
+        if (rmIxlaTecGameStats.m_lastDifficulty == rmIxlaTecDifficultyLevel.Hard)
         {
             m_ramColourStart = new Color(1.0f, 0.5f, 0.0f);
         }

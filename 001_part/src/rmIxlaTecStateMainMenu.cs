@@ -315,7 +315,7 @@ public class rmIxlaTecStateMainMenu : rmIxlaTecState {
 
   public void TrainingButtonCallback(rmUiButton button) {
     HideButtons();
-	rmIxlaTecGameStats.m_lastDifficultyx = rmIxlaTecDifficultyLevel.Easy;
+	rmIxlaTecGameStats.m_lastDifficulty = rmIxlaTecDifficultyLevel.Easy;
 
     if (button.GetLabel() == "BINARY") {
       m_game.SetNextState(new rmIxlaTecStateInTrainingLevel(new rmIxlaTecRoundData(rmSingleton<rmIxlaTecDbase>.Get().GetLevel()), rmLevelMode.TrainingBinary), true);

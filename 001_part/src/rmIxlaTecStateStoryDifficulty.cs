@@ -95,17 +95,17 @@ public class rmIxlaTecStateStoryDifficulty : rmIxlaTecState
         {
             // Speed multipliers are 0.85 for easy, 1 for normal and 1.15 for hard.
             rmIxlaTecGameStats.m_levelSpeedMod = 0.85f;
-            rmIxlaTecGameStats.m_lastDifficultyx = rmIxlaTecDifficultyLevel.Easy;
+            rmIxlaTecGameStats.m_lastDifficulty = rmIxlaTecDifficultyLevel.Easy;
         }
         else if (button.GetLabel().Equals(STR_BUTTON_NORMAL))
         {
             rmIxlaTecGameStats.m_levelSpeedMod = 1f;
-            rmIxlaTecGameStats.m_lastDifficultyx = rmIxlaTecDifficultyLevel.Normal;
+            rmIxlaTecGameStats.m_lastDifficulty = rmIxlaTecDifficultyLevel.Normal;
         }
         else if (button.GetLabel().Equals(STR_BUTTON_HARD))
         {
             rmIxlaTecGameStats.m_levelSpeedMod = 1.15f;
-            rmIxlaTecGameStats.m_lastDifficultyx = rmIxlaTecDifficultyLevel.Hard;
+            rmIxlaTecGameStats.m_lastDifficulty = rmIxlaTecDifficultyLevel.Hard;
         }
 
         rmIxlaTecGameStats.m_lastLevelPlayed = 0;
