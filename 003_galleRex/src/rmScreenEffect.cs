@@ -90,7 +90,7 @@ public class rmScreenEffectFade : rmScreenEffect
 		m_fadeTimeStepPerSecond = 1.0f/seconds;
 	}
 	
-	public void SetDestAlphaa( float dstAlpha, bool instant )
+	public void SetDestAlpha( float dstAlpha, bool instant )
 	{
 		if (instant)
 		{

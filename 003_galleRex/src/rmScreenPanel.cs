@@ -18,7 +18,7 @@ public class rmScreenPanel : rmScreenEffectFade
 		m_panelXpos = x;
 		m_panelYpos = y;
 		
-		SetDestAlphaa( alpha, true );
+		SetDestAlpha( alpha, true );
 
 		transform.position = new Vector3( x,y,0);
 	}
