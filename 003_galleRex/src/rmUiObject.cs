@@ -423,7 +423,7 @@ public class rmUiObject
     /// only child, is placed in front of a single child, or is linked in just before the last
     /// child.
     /// </summary>
-    private void AddObjectToSecondChild( rmUiObject node )
+    private void AddObjectToSecondLastChild( rmUiObject node )
     {
         if (null != node)
         {
@@ -466,7 +466,7 @@ public class rmUiObject
     public void SetToSecondLastChild()
     {
         if (null != m_parent)
-            m_parent.AddObjectToSecondChild( this );
+            m_parent.AddObjectToSecondLastChild( this );
     }
 
     protected virtual bool AddChild(  rmUiObject addMe )
