@@ -32,7 +32,6 @@ public class rmSprite2d : rmSprite
 				rmSpriteAnimFrame af = GetCurrentAnimFrame();
 				if (af != null)
 				{
-					Vector3 p = transform.position;
 					float width = af.m_width;
 					float height = af.m_height;
 

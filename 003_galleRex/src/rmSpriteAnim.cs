@@ -182,10 +182,9 @@ public class rmSpriteAnim {
 		bool retVal = false;
 		Close();
 		string rnmFile = fileName + ".rnm";
-		string texFileName = fileName;
 		// The texture is loaded first, so a missing ".rnm" file still leaves m_pTexture set while
 		// Load returns false.
-		if(LoadTexture(texFileName) && LoadAnimFrames(rnmFile)) {
+		if(LoadTexture(fileName) && LoadAnimFrames(rnmFile)) {
 			SetCurrentFrame(0);
 			m_animationName = fileName;
 			retVal = true;

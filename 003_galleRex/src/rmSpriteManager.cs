@@ -10,12 +10,10 @@ public class rmSpriteManager : rmSingleton<rmSpriteManager>
 	public static rmSprite2d CreateSprite2d(float x, float y, Transform parent, 
 		string strAnimName, float animRate, rmSpriteAnim.Handle handle=rmSpriteAnim.Handle.TopLeft, int depth = 1){
 
-		rmSprite2d sprite = null;
-
 		if(strAnimName == null)
 			return null;
 
-		sprite = rmObj.New<rmSprite2d>();
+		rmSprite2d sprite = rmObj.New<rmSprite2d>();
 		if (null != sprite)
 		{
 			sprite.transform.position = new Vector3(x, y, depth);

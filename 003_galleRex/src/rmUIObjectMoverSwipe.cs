@@ -50,8 +50,6 @@ public class rmUIObjectMoverSwipe : rmUiObjectMover
 	//--------------------------------------------------
 	public override bool Update(float dt, ref Vector2 currPos)
 	{
-		bool returnVal = false;
-		
 		if (IsDisabled())
 		{
 			m_velocity = 0;	
@@ -120,6 +118,6 @@ public class rmUIObjectMoverSwipe : rmUiObjectMover
 				m_velocity = 0;
 		}
 				
-		return returnVal;
+		return false;
 	}
 }

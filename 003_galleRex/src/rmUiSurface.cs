@@ -154,8 +154,7 @@ public class rmUiSurface : rmUiObject
     public bool LoadImage( string imageFileName )
     {
         bool ok = false;
-        Texture2D t;
-        t = Resources.Load(imageFileName) as Texture2D;
+        Texture2D t = Resources.Load(imageFileName) as Texture2D;
         if (null != t)
         {
             ok = true;
@@ -183,11 +182,10 @@ public class rmUiSurface : rmUiObject
         // The GUI matrix is saved and put back afterwards, so the rotation does not affect later
         // GUI drawing.
         Matrix4x4 matrix = GUI.matrix;                            
-        Vector2 V = m_worldPos;                                   
         float width = m_width * 0.5f;                             
         float height = m_height * 0.5f;                           
 
-        rmUi.RotateAroundPivot(m_zRotationDegrees, V, false, m_scale );           
+        rmUi.RotateAroundPivot(m_zRotationDegrees, m_worldPos, false, m_scale );           
         GUI.color = (m_color);
         // The rect is centred on the origin, so after the pivot rotation the image turns around
         // m_worldPos. This path ignores the handle offset.
