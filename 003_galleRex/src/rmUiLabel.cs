@@ -71,7 +71,7 @@ public class rmUiLabel : rmUiButton {
 			GUI.Label(new Rect(x - (GetWidth() * 0.5f), y, GetWidth(), GetHeight()), m_strLabel, t);
 			t.alignment = TextAnchor.UpperLeft;
 		} else {
-			GUI.Label(new Rect(x, y, GetWidth(), GetHeight()), (string)m_strLabel);
+			GUI.Label(new Rect(x, y, GetWidth(), GetHeight()), m_strLabel);
 		}
 
 		GUI.skin.label.normal.textColor = tempColor;
