@@ -129,19 +129,19 @@ public class rmSpriteAnim {
 									height = reader.ReadSingle();
 									rmSpriteAnimFrame frame = GetFrame(i);
 									if(null != frame) {
-										frame.m_uv[0].x = x;
-										frame.m_uv[0].y = y;
+										frame.m_uv[rmSpriteAnimFrame.rmSPRITEANIMFRAME_UV_TOPLEFT].x = x;
+										frame.m_uv[rmSpriteAnimFrame.rmSPRITEANIMFRAME_UV_TOPLEFT].y = y;
 
 										// Corners go top-left, bottom-left, bottom-right,
 										// top-right, the same order SetCurrentUv takes.
-										frame.m_uv[1].x = x;
-										frame.m_uv[1].y = yh;
+										frame.m_uv[rmSpriteAnimFrame.rmSPRITEANIMFRAME_UV_BOTTOMLEFT].x = x;
+										frame.m_uv[rmSpriteAnimFrame.rmSPRITEANIMFRAME_UV_BOTTOMLEFT].y = yh;
 
-										frame.m_uv[2].x = xw;
-										frame.m_uv[2].y = yh;
+										frame.m_uv[rmSpriteAnimFrame.rmSPRITEANIMFRAME_UV_BOTTOMRIGHT].x = xw;
+										frame.m_uv[rmSpriteAnimFrame.rmSPRITEANIMFRAME_UV_BOTTOMRIGHT].y = yh;
 
-										frame.m_uv[3].x = xw;
-										frame.m_uv[3].y = y;
+										frame.m_uv[rmSpriteAnimFrame.rmSPRITEANIMFRAME_UV_TOPRIGHT].x = xw;
+										frame.m_uv[rmSpriteAnimFrame.rmSPRITEANIMFRAME_UV_TOPRIGHT].y = y;
 										frame.m_width = (int)width;
 										frame.m_height = (int)height;
 										frame.m_xoffset = 0;
@@ -228,14 +228,14 @@ public class rmSpriteAnim {
 					m_pFrames[i] = new rmSpriteAnimFrame();
 					frame = m_pFrames[i];
 					m_seq[i] = frame;
-					frame.m_uv[0].x = 0;
-					frame.m_uv[0].y = 0;
-					frame.m_uv[1].x = 0;
-					frame.m_uv[1].y = 1;
-					frame.m_uv[2].x = 1;
-					frame.m_uv[2].y = 1;
-					frame.m_uv[3].x = 1;
-					frame.m_uv[3].y = 0;
+					frame.m_uv[rmSpriteAnimFrame.rmSPRITEANIMFRAME_UV_TOPLEFT].x = 0;
+					frame.m_uv[rmSpriteAnimFrame.rmSPRITEANIMFRAME_UV_TOPLEFT].y = 0;
+					frame.m_uv[rmSpriteAnimFrame.rmSPRITEANIMFRAME_UV_BOTTOMLEFT].x = 0;
+					frame.m_uv[rmSpriteAnimFrame.rmSPRITEANIMFRAME_UV_BOTTOMLEFT].y = 1;
+					frame.m_uv[rmSpriteAnimFrame.rmSPRITEANIMFRAME_UV_BOTTOMRIGHT].x = 1;
+					frame.m_uv[rmSpriteAnimFrame.rmSPRITEANIMFRAME_UV_BOTTOMRIGHT].y = 1;
+					frame.m_uv[rmSpriteAnimFrame.rmSPRITEANIMFRAME_UV_TOPRIGHT].x = 1;
+					frame.m_uv[rmSpriteAnimFrame.rmSPRITEANIMFRAME_UV_TOPRIGHT].y = 0;
 					frame.m_width = 1;
 					frame.m_height = 1;
 					frame.m_xoffset = 0;
