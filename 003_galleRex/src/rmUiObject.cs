@@ -50,8 +50,8 @@ public class rmUiObject
 
     public        Vector2         m_worldPos  = new Vector2();         
     /// <summary>
-    /// Position relative to the parent; m_worldPos is a separate field that the code shown here
-    /// never derives from it.
+    /// Position relative to the parent; the scene adds it to the parent's position to set
+    /// m_worldPos when it updates and draws the tree.
     /// </summary>
     public        Vector2         m_localPos =  new Vector2();   //this is set by mover!
 
