@@ -161,7 +161,7 @@ public class rmStoryManager : rmSingleton<rmStoryManager>
 				if ( null != panel )
 				{
 					// project x, y, width height, alpha
-					panel.Init ( 0, 640, (int)rmUi.GetScreenWidth(), 50, 0.5f);
+					panel.Init ( 0, 640, rmUi.GetScreenWidth(), 50, 0.5f);
 					panel.SetParent ( rmTextLine.s_instance );
 				}
 			}

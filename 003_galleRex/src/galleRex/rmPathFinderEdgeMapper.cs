@@ -44,7 +44,7 @@ namespace galleRex
 
 			// Row stride is m_gridZsize; this only matches the layout used elsewhere because the
 			// grid is always square (both sizes equal steps).
-			return idx + ((int)(idz * m_gridZsize));
+			return idx + (idz * m_gridZsize);
 
 		}
 
@@ -164,7 +164,7 @@ namespace galleRex
 				int sx = x + offsets[idx];
 				int sz = z + offsets[idx+1];
 				// Computed before the bounds check; it is only used when the neighbour is valid.
-				int destIdx  = sx + (int)(sz*m_gridZsize);
+				int destIdx  = sx + sz*m_gridZsize;
 
 				if (IsValidEdgeEdge(x,z, sx, sz))
 				{
@@ -194,7 +194,7 @@ namespace galleRex
 			{
 				for (int x=0;x<m_gridXsize;x++)
 				{
-					int idx = (int) (z * m_gridZsize) + x;
+					int idx = z * m_gridZsize + x;
 					m_nodes[idx] = new rmNode(0, idx);
 					m_nodes[idx].m_position = m_start + new Vector3((float)x * m_cellSize, 0 , (float)z * m_cellSize);
 					CalcNodeEdges(x, z, m_nodes[idx]);
