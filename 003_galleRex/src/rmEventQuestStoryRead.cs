@@ -10,10 +10,7 @@ public class rmEventQuestStoryRead : rmEvent
 
 	//-------------
 	public string		GetText() { return m_strText; }
-	/// <summary>
-	/// Named with a leading "S", unlike GetText.
-	/// </summary>
-	public rmStoryManager.CharacterId SGetSpeakerId() { return m_speakerId; }
+	public rmStoryManager.CharacterId GetSpeakerId() { return m_speakerId; }
 
 	private string		m_strText;
 	private rmStoryManager.CharacterId m_speakerId;

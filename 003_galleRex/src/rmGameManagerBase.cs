@@ -9,7 +9,7 @@ public class rmGameManagerBase: MonoBehaviour {
 	/// Set in Awake and read by the static SysMessage; stays null until an instance has woken, so
 	/// messages sent earlier are dropped.
 	/// </summary>
-	private static rmGameManagerBase m_instanceAAA = null;
+	private static rmGameManagerBase m_instance = null;
 
 	/// <summary>
 	/// contains the version of the Engine - to check if it matches the game
@@ -234,7 +234,7 @@ public class rmGameManagerBase: MonoBehaviour {
 
 	public virtual void Awake()
 	{
-		m_instanceAAA = this;
+		m_instance = this;
 		CreateSystems();
 		StartupSystems();
 	}
@@ -371,9 +371,9 @@ public class rmGameManagerBase: MonoBehaviour {
 	/// </summary>
 	public static void SysMessage( bool val, string msg )
 	{
-		if (false == val && null != m_instanceAAA)
+		if (false == val && null != m_instance)
 		{
-			m_instanceAAA.AddSysMessage( msg );
+			m_instance.AddSysMessage( msg );
 		}
 	}
 

@@ -132,7 +132,7 @@ namespace galleRex
 		//
 		// Check the bounds of our little world
 		//
-		bool IsValidEdgeEdge(int srcX, int srcZ, int dstX, int dstZ)
+		bool IsValidEdge(int srcX, int srcZ, int dstX, int dstZ)
 		{
 			if (dstX < 0 )
 				return false;
@@ -166,7 +166,7 @@ namespace galleRex
 				// Computed before the bounds check; it is only used when the neighbour is valid.
 				int destIdx  = sx + sz*m_gridZsize;
 
-				if (IsValidEdgeEdge(x,z, sx, sz))
+				if (IsValidEdge(x,z, sx, sz))
 				{
 					bool lineClear;
 								
