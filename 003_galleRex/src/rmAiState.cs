@@ -21,7 +21,6 @@ public class rmAiState
 	/// </summary>
 	public virtual bool IsTimeToUpdate( float dt )
 	{
-		bool val = false;
 		m_timeAlive += dt;
 		m_frames++;
 		if (0.0f != m_updateRate)
@@ -37,15 +36,13 @@ public class rmAiState
 			}
 		}
 		float time = Time.time;
-		float t = 0;
-		t = time - m_lastUpdateTime;
+		float t = time - m_lastUpdateTime;
 		m_deltaTime = Mathf.Lerp( m_deltaTime, t, 0.2f );
 		m_lastUpdateTime = time;
 		// This replaces the smoothed value computed above; m_deltaTime ends up as the average dt
 		// over all calls, including throttled ones.
 		m_deltaTime = m_timeAlive / m_frames;
-		val = true;
-		return val;
+		return true;
 	}
 
 	public void ResetDeltaTime()

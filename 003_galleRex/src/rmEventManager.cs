@@ -135,9 +135,7 @@ public class rmEventManager : rmSingleton<rmEventManager>
     /// </summary>
     public List<rmEventListener> GetListeners()
     {
-      List<rmEventListener> list = null;
-      
-      list = new List<rmEventListener>(m_listeners.Count);
+      List<rmEventListener> list = new List<rmEventListener>(m_listeners.Count);
 
       // The copy leaves out listeners pending removal; m_listeners itself is not changed, as this
       // may be called from ProcessEvent while DispatchEvents is iterating it.

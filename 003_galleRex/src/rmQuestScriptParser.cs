@@ -232,13 +232,10 @@ class rmQuestScriptParser : rmScriptParser
 
 	public bool Parse( string scriptName, rmQuestManager qManager, rmDbase dbase  )
 	{
-		bool bOK = false;
-		
 		m_qManager = qManager;
 		m_dbase = dbase;
 		
-	    bOK = ParseScript( scriptName );
-		return bOK;
+		return ParseScript( scriptName );
 	}
 	
 	/// <summary>

@@ -226,9 +226,7 @@ namespace galleRex {
     private  rmNode FindCheapest( Vector3 dstPos ) {
       // This sets the ceiling a candidate must beat, so a node whose cost plus distance reaches
       // 1e7 is never chosen.
-      float div = 10000000f;
-
-      float cheapest = div;
+      float cheapest = 10000000f;
 
       rmNode rtn = null;
 
