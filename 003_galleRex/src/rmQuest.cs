@@ -7,9 +7,6 @@ public class rmQuest : rmEventListener {
 
 	#region members
 
-	/// <summary>
-	/// Not read by the shown code.
-	/// </summary>
 	private const float rmQUEST_WAIT_TIME = 0.5f;
 
 	/// <summary>
