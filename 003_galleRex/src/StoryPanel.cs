@@ -414,16 +414,16 @@ public class rmStoryPanel : rmSprite2d
 		transform.position = new Vector3(pos.x, pos.y, 10);
 
 		// text position
-		float depthx = 0.0f;
-		float depthy = 0.0f;
+		float offsetx = 0.0f;
+		float offsety = 0.0f;
 		rmSpriteAnimFrame animframe = GetAnimFrame(0);
 		if (animframe != null)
 		{
-			depthx = animframe.m_xoffset;
-			depthy = animframe.m_yoffset;
+			offsetx = animframe.m_xoffset;
+			offsety = animframe.m_yoffset;
 
-			pos.x += depthx;
-			pos.y += depthy;
+			pos.x += offsetx;
+			pos.y += offsety;
 		}
 
 		if (null != m_textRenderer)
@@ -431,7 +431,7 @@ public class rmStoryPanel : rmSprite2d
 			m_textRenderer.transform.position = new Vector3( pos.x + m_margin.x, pos.y + m_margin.y, 5);
 
 			// The text rect is relative to the panel, as the renderer is its child.
-			Rect rect = new Rect(m_margin.x + depthx, m_margin.y + depthy, m_margin.width, m_margin.height);
+			Rect rect = new Rect(m_margin.x + offsetx, m_margin.y + offsety, m_margin.width, m_margin.height);
 
 			// rect needs to be relative because it
 			// does not know where the background is.
